@@ -1,0 +1,47 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace game
+{
+public class BGCloud : MonoBehaviour
+{
+	public float fly_time = 10f;
+	private Vector2 from_pos;
+	private Vector2 to_pos;
+	private Vector2 start_pos;
+	private Vector2 current_pos;
+
+	private RectTransform rect_t;
+
+	private void Start()
+	{
+		rect_t = GetComponent<RectTransform>();
+		var parent_rect = transform.parent.GetComponent<RectTransform>();
+		start_pos = rect_t.anchoredPosition;
+		current_pos = start_pos;
+		from_pos = new Vector2(-parent_rect.rect.width/2 - rect_t.rect.width/2, start_pos.y);
+		to_pos   = new Vector2(parent_rect.rect.width/2 + rect_t.rect.width/2, start_pos.y);
+
+		StartCoroutine(fly());
+	}
+
+	private IEnumerator fly()
+	{
+		float start_ratio = Mathf.Abs((from_pos.x - start_pos.x) / (to_pos.x - from_pos.x));
+		float elapsed_time = fly_time * start_ratio;
+
+		while(true)
+		{
+			while(elapsed_time < fly_time)
+			{
+				elapsed_time += Time.deltaTime;
+
+				rect_t.anchoredPosition = Vector2.Lerp(from_pos, to_pos, elapsed_time / fly_time);
+				yield return new WaitForEndOfFrame();
+			}
+			elapsed_time = 0f;
+		}
+	}
+}
+}

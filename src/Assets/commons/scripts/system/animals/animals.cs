@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ANIMAL_MOVE_TYPE
+{
+    LOOP,
+    SINGLE,
+    PING_PONG
+}
