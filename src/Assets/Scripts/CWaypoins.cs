@@ -67,4 +67,40 @@ namespace game
         }
         
     }
+
+    /// <summary>
+    /// the road graph: its child transforms are the points
+    /// </summary>
+    public class CWaypoins : MonoBehaviour
+    {
+        public static CWaypoins Instance { get; private set; }
+
+        public Point getPoint(int number)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// number of the point nearest to position
+        /// </summary>
+        public int getNearPoint(Vector3 position)
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// the point has at most one neighbour; false for a number that is not a point
+        /// </summary>
+        public bool IsLeaf(int number)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// marks search_type and search_parent of every point reachable from number
+        /// </summary>
+        public void MarkAllReachablePointFrom(int number)
+        {
+        }
+    }
 }

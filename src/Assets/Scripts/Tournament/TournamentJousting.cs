@@ -1,7 +1,4 @@
 using UnityEngine;
-using ministry;
-using mission;
-using framework;
 
 namespace tournament
 {

@@ -19,5 +19,4 @@ namespace game
         public bool isHide;
     } // TutorialArrowConfig
 
-    public delegate void TutorialDelegate();
 } // game

@@ -15,7 +15,7 @@ namespace game
         //метод проверяющий на наличие бонусов влияющих в скорость выполнения инструментов на сцене
         public static float getBonusSpeed(E_PEOPLE_TYPE type, float current_speed)
         {
-            if (CProfileManager.getProperty("bonus5_") > 0 && type == E_PEOPLE_TYPE.E_MAN) return current_speed * 0.1f;
+            if (CProfileManager.getProperty("bonus5_") > 0 && type == E_PEOPLE_TYPE.E_WORKER) return current_speed * 0.1f;
             if (CProfileManager.getProperty("bonus16_") > 0 && type == E_PEOPLE_TYPE.E_WIFE) return current_speed * 0.1f;
             if (CProfileManager.getProperty("bonus17_") > 0 && type == E_PEOPLE_TYPE.E_HERO) return current_speed * 0.1f;
             if (CProfileManager.getProperty("bonus21_") > 0 && type == E_PEOPLE_TYPE.E_DOG) return current_speed * 0.1f;

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace game
+{
+    /// <summary>
+    /// the level's common sounds
+    /// </summary>
+    public class LevelSounds : MonoBehaviour
+    {
+        public AudioClip add_resource;
+        public AudioClip show_panel;
+
+        public static LevelSounds Instance { get; private set; }
+    }
+}

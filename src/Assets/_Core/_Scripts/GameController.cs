@@ -1,0 +1,31 @@
+namespace game
+{
+	//the game's state: the current level and the build's flags (BUILDS_TYPE)
+	public static class GameController
+	{
+		//number of the level being played (Level_N, or a mini game)
+		public static int Current_level_number
+		{
+			get { return 0; }
+			set { }
+		}
+
+		//BUILDS_TYPE.COLLECTION
+		public static bool isCollectorMode
+		{
+			get { return false; }
+		}
+
+		//BUILDS_TYPE.MAP_CHEATS
+		public static bool isMapCheats
+		{
+			get { return false; }
+		}
+
+		//BUILDS_TYPE.CHEATS
+		public static bool isGamePlayCheats
+		{
+			get { return false; }
+		}
+	}
+}
