@@ -11,5 +11,10 @@ namespace game
         public AudioClip show_panel;
 
         public static LevelSounds Instance { get; private set; }
+
+        void Awake()
+        {
+            Instance = this;
+        }
     }
 }

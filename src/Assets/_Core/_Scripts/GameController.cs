@@ -7,28 +7,24 @@ namespace game
 		public static BUILDS_TYPE build = BUILDS_TYPE.STANDART | BUILDS_TYPE.COLLECTION;
 
 		//number of the level being played (Level_N, or a mini game)
-		public static int Current_level_number
-		{
-			get { return 0; }
-			set { }
-		}
+		public static int Current_level_number { get; set; }
 
 		//BUILDS_TYPE.COLLECTION
 		public static bool isCollectorMode
 		{
-			get { return false; }
+			get { return (build & BUILDS_TYPE.COLLECTION) != 0; }
 		}
 
 		//BUILDS_TYPE.MAP_CHEATS
 		public static bool isMapCheats
 		{
-			get { return false; }
+			get { return (build & BUILDS_TYPE.MAP_CHEATS) != 0; }
 		}
 
 		//BUILDS_TYPE.CHEATS
 		public static bool isGamePlayCheats
 		{
-			get { return false; }
+			get { return (build & BUILDS_TYPE.CHEATS) != 0; }
 		}
 	}
 }
