@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using game;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -18,6 +21,34 @@ static class Frames
     {
         for (float t = 0; t < seconds - 1e-4f; t += step) Engine.Frame(step);
     }
+
+    // a fresh folder for profiles and PlayerPrefs
+    public static void NewData()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+    }
+
+    // the start, at a scene, as the example runs it
+    public static Host Start(string scene, BUILDS_TYPE build = BUILDS_TYPE.STANDART | BUILDS_TYPE.COLLECTION)
+    {
+        var host = new Host(TextWriter.Null);
+        Assert.True(host.Start(scene, build));
+        return host;
+    }
+
+    public static Host Do(this Host host, params string[] commands)
+    {
+        foreach (var c in commands) host.Execute(c);
+        return host;
+    }
+
+    // what the screen shows at the end of a path, or null
+    public static string Shown(string path)
+    {
+        return Host.Screen().Where(p => p.Key == path || p.Key.EndsWith("/" + path)).Select(p => p.Value).FirstOrDefault();
+    }
+
+    public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
 
     // a private serialized field, as the editor sets it
     public static void Set(object target, string field, object value)

@@ -27,12 +27,17 @@ namespace UnityEngine
         {
             frame++;
             Time.Advance(seconds);
-            foreach (var mb in Behaviours())
-                if (!mb.started && mb.awoken && mb.isActiveAndEnabled)
-                {
-                    mb.started = true;
-                    if (Call(mb, "Start", null) is IEnumerator e) StartCoroutine(mb, e);
-                }
+            // Start before the first Update, also for what another Start enabled
+            for (bool any = true; any;)
+            {
+                any = false;
+                foreach (var mb in Behaviours())
+                    if (!mb.started && mb.awoken && mb.isActiveAndEnabled)
+                    {
+                        any = mb.started = true;
+                        if (Call(mb, "Start", null) is IEnumerator e) StartCoroutine(mb, e);
+                    }
+            }
             foreach (var mb in Behaviours())
                 if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update", null);
             foreach (var co in coroutines.ToArray())
@@ -361,7 +366,7 @@ namespace UnityEngine
         {
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly
                         && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         yield return f;
         }

@@ -36,11 +36,18 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
+        public Graphic graphic;
         [SerializeField] bool on;
         public bool isOn
         {
             get { return on; }
-            set { if (on == value) return; on = value; onValueChanged.Invoke(value); }
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (graphic != null) graphic.enabled = value;
+                onValueChanged.Invoke(value);
+            }
         }
     }
 
@@ -69,12 +76,20 @@ namespace UnityEngine.UI
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         public OnValidateInput onValidateInput;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
+        public Text textComponent;
         public bool isFocused { get; private set; }
         [SerializeField] string current = "";
         public string text
         {
             get { return current; }
-            set { value = value ?? ""; if (current == value) return; current = value; onValueChanged.Invoke(value); }
+                        set
+            {
+                value = value ?? "";
+                if (current == value) return;
+                current = value;
+                if (textComponent != null) textComponent.text = value;
+                onValueChanged.Invoke(value);
+            }
         }
         public void ActivateInputField() { isFocused = true; }
         // a typed character, through onValidateInput
