@@ -16,6 +16,8 @@ public class Host
     readonly TextWriter output;
     Dictionary<string, string> screen = new Dictionary<string, string>();
     string shownScene = "";
+    static bool loaded;
+    static void Loaded(Scene scene, LoadSceneMode mode) { loaded = true; }
 
     public Host(TextWriter output) { this.output = output; }
 
@@ -33,6 +35,8 @@ public class Host
         Engine.Reset();
         SceneManager.sceneLoaded -= Scenes.OnSceneLoaded;
         SceneManager.sceneLoaded += Scenes.OnSceneLoaded;
+        SceneManager.sceneLoaded -= Loaded;
+        SceneManager.sceneLoaded += Loaded;
         if (!Engine.Load(scene)) return false;
         Engine.Frame(FrameSeconds);
         Print(false);
@@ -90,7 +94,10 @@ public class Host
                 break;
             default: output.WriteLine("unknown command " + words[0]); return true;
         }
+        loaded = false;
         Engine.Frame(FrameSeconds);
+        // a scene loaded at the end of that frame starts before the screen is shown, as in Unity
+        if (loaded) Engine.Frame(FrameSeconds);
         Print(false);
         return !Application.isQuitting;
     }
