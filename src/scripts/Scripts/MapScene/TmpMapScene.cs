@@ -227,7 +227,7 @@ public class TmpMapScene : MonoBehaviour
 		complete_se_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+standard_levels.Count+"_medal") > 0? max_standard_count : max_standard_count-1)
 			+ "/" + standard_levels.Count;
 
-		complete_ce_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+collect_levels.Count+"_medal") > 0? max_collect_count-50 : max_collect_count-51)
+		complete_ce_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+(standard_levels.Count+collect_levels.Count)+"_medal") > 0? max_collect_count-50 : max_collect_count-51)
 			+ "/" + collect_levels.Count;
 
 		updateMapPosition();
