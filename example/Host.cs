@@ -188,7 +188,7 @@ public class Host
     {
         var now = Screen();
         string scene = SceneManager.GetActiveScene().name;
-        if (scene != shownScene) { output.WriteLine("scene " + scene); shownScene = scene; }
+        if (scene != shownScene) { output.WriteLine("scene " + scene); shownScene = scene; screen.Clear(); }
         foreach (var pair in now)
             if (all || !screen.TryGetValue(pair.Key, out var before) || before != pair.Value)
                 output.WriteLine(pair.Key + ": " + pair.Value);

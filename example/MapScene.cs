@@ -8,10 +8,7 @@ public static partial class Scenes
 {
     static void BuildMap()
     {
-        var camera = Obj("Main Camera");
-        camera.AddComponent<Camera>();
-        camera.AddComponent<AudioSource>().clip = new AudioClip("click");
-
+        MainCamera();
         var canvas = Obj("Canvas");
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
         var tmp = canvas.AddComponent<TmpMapScene>();
