@@ -78,6 +78,8 @@ public class MainMenuTests
         Assert.Equal(1, CProfileManager.getProperty("isShowHint"));
         Assert.Equal(0, CProfileManager.getProperty("level1_medal"));
         Assert.False(Host.Find("mode_normal").GetComponent<Toggle>().isOn);
+        host.Do("click mode_normal");
+        Assert.Equal(3, CProfileManager.getProperty("level1_medal"));
     }
 
     [Fact]

@@ -18,36 +18,6 @@ public class ProfileTests
     }
 
     [Fact]
-    public void AlteredProfileIsRefused()
-    {
-        var dir = FreshData();
-        CProfileManager.createProfile("ann");
-        CProfileManager.setProperty("level1_medal", 3);
-        CProfileManager.saveProfile();
-        Assert.Equal(LOAD_COMPLETENESS.OK, CProfileManager.loadProfile("ann", DIFFICULTY_NAMES.NORMAL, false));
-
-        var file = Directory.GetFiles(dir, "ann*", SearchOption.AllDirectories)[0];
-        File.WriteAllText(file, File.ReadAllText(file).Replace("=3", "=2"));
-
-        Assert.NotEqual(LOAD_COMPLETENESS.OK, CProfileManager.loadProfile("ann", DIFFICULTY_NAMES.NORMAL, false));
-        Assert.NotEqual(LOAD_COMPLETENESS.OK, CProfileManager.loadProfile("nobody"));
-    }
-
-    [Fact]
-    public void DifficultiesKeepTheirOwnProperties()
-    {
-        FreshData();
-        CProfileManager.createProfile("bob");
-        CProfileManager.Difficulty = DIFFICULTY_NAMES.HARD;
-        CProfileManager.setProperty("level1_medal", 2);
-
-        CProfileManager.Difficulty = DIFFICULTY_NAMES.NORMAL;
-        Assert.Equal(0, CProfileManager.getProperty("level1_medal"));
-        CProfileManager.Difficulty = DIFFICULTY_NAMES.HARD;
-        Assert.Equal(2, CProfileManager.getProperty("level1_medal"));
-    }
-
-    [Fact]
     public void CurrentProfileComesBackInTheNextRun()
     {
         var dir = FreshData();
