@@ -143,11 +143,14 @@ public class Host
         Scenes.Hook(target, Scenes.Up);
     }
 
-    // an active object by name, or by the end of its path
+    // an active object by name, or by the end of its path; NAME#N: the Nth of that name
     public static GameObject Find(string name)
     {
+        int hash = name.LastIndexOf('#'), n = 1;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+        else n = 1;
         foreach (var go in Engine.Walk(false))
-            if (go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)))
+            if (go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)) && --n == 0)
                 return go;
         return null;
     }

@@ -1,31 +1,28 @@
+using System;
 using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>
-    /// stages of a level object
-    /// </summary>
+    // the stages of a level object
     [System.Serializable]
     public class CObjectConfig
     {
-        /// <summary>
-        /// 1-based; -1 when all stages are done
-        /// </summary>
-        public int current_stage;
+        // 1-based; -1 when all stages are done
+        public int current_stage = 1;
         public Stage[] arr_stage;
         public UnityEvent DefaultInteraction;
 
-        /// <summary>
-        /// null when current_stage is outside 1..arr_stage.Length
-        /// </summary>
+        // null when current_stage is outside 1..arr_stage.Length
         public Stage getCurrentStage()
         {
-            return null;
+            if (current_stage < 1 || current_stage > arr_stage.Length)
+                return null;
+            return arr_stage[current_stage - 1];
         }
 
         public Stage getStageByName(string name)
         {
-            return null;
+            return Array.Find(arr_stage, s => s.StageName == name);
         }
     }
 }

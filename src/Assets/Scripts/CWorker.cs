@@ -1,74 +1,178 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// a worker: walks the roads to its target, works there and carries the income home
-    /// </summary>
+    // a worker: walks the roads to its target, works there and carries the income home
     public class CWorker : MonoBehaviour
     {
         public E_PEOPLE_TYPE unit_type;
+        public float speed = 2f;
 
-        /// <summary>
-        /// carries a bag of income
-        /// </summary>
+        // carries a bag of income
         public bool is_bag { get; private set; }
 
-        public void SetWorkAnimation(string animation_name, float time)
+        private CUniversalObject target;
+        private List<Point> route = new List<Point>();
+        private Vector3 end_position;
+        private bool walking;
+        private bool scary;
+        private bool dancing;
+        private ResourceList bag = new ResourceList();
+        private Animator animator;
+        private SpriteRenderer sprite_renderer;
+
+        void Awake()
         {
+            animator = GetComponent<Animator>();
+            sprite_renderer = GetComponent<SpriteRenderer>();
         }
 
-        public void StopWorking(CUniversalObject obj)
+        void Update()
         {
+            if (!walking || dancing || CLevelController.Instance.game_pause)
+                return;
+            float step = (speed + CInGameBonus.getBonusSpeed(unit_type, speed)) * Time.deltaTime;
+            Vector3 next = route.Count > 0 ? route[0].position : end_position;
+            transform.position = Vector3.MoveTowards(transform.position, next, step);
+            if (transform.position != next)
+                return;
+            if (route.Count == 0)
+                arrive();
+            else
+            {
+                route.RemoveAt(0);
+                // a point on the way fell into danger: another road, or home
+                if (target && route.Exists(p => p.isDanger() && p != route[route.Count - 1]) && !walkTo(target.getPlacePos(), end_position))
+                {
+                    CUniversalObject lost = target;
+                    target = null;
+                    scary = true;
+                    goHome();
+                    lost.resetObject(false, this);
+                }
+            }
         }
 
-        public bool bagContainsKey(Sprite resource)
+        private void arrive()
         {
-            return false;
+            walking = false;
+            if (target)
+            {
+                target.startWorking(this);
+                return;
+            }
+            scary = false;
+            if (is_bag)
+                CLevelController.Instance.AddResource(bag, transform.position);
+            resetBag();
+            animator.Play("idle");
         }
 
-        public int getBagProductCount(Sprite resource)
+        // the road from the nearest point to the given one, then to end; false when it cannot be reached
+        private bool walkTo(int point, Vector3 end)
         {
-            return 0;
+            List<Point> path = CWaypoins.Instance.getPath(CWaypoins.Instance.getNearPoint(transform.position), point);
+            if (path == null)
+                return false;
+            route = path;
+            end_position = end;
+            walking = true;
+            animator.Play(is_bag ? "GoBackWithBag" : "Walk");
+            return true;
         }
 
-        public void resetBag()
+        private void goHome()
         {
+            int home = CUnitController.Instance.place_pos;
+            walkTo(home, CWaypoins.Instance.getPoint(home).position);
         }
 
-        public void addTarget(CUniversalObject target, Vector3 position)
+        public void addTarget(CUniversalObject new_target, Vector3 position)
         {
+            target = new_target;
+            scary = false;
+            if (walkTo(new_target.getPlacePos(), position))
+                return;
+            target = null;
+            new_target.resetObject(false, this);
         }
 
         public CUniversalObject getTarget()
         {
-            return null;
+            return target;
         }
 
-        /// <summary>
-        /// it flees home because its road fell into danger
-        /// </summary>
+        // drops the target and goes home
+        public void resetTarget()
+        {
+            target = null;
+            setVisible(true);
+            goHome();
+        }
+
+        public void SetWorkAnimation(string animation_name, float time)
+        {
+            animator.Play(animation_name);
+        }
+
+        // takes the finished stage's income into the bag and goes home
+        public void StopWorking(CUniversalObject obj)
+        {
+            Stage stage = obj.config.getCurrentStage();
+            if (stage != null)
+                bag.AddResourceList(CLevelController.Instance.UseAllIncomeResourcesBonus(stage.Incom.Resources));
+            is_bag = bag.summaryValues() > 0;
+            target = null;
+            goHome();
+        }
+
+        public bool bagContainsKey(Sprite resource)
+        {
+            return bag[resource] > 0;
+        }
+
+        public int getBagProductCount(Sprite resource)
+        {
+            return bag[resource];
+        }
+
+        public void resetBag()
+        {
+            bag.Clear();
+            is_bag = false;
+        }
+
+        // it flees home because its road fell into danger
         public bool isWorkerScary()
         {
-            return false;
+            return scary;
+        }
+
+        public void dance()
+        {
+            dancing = true;
+            animator.Play("dance");
         }
 
         public void setCurrentPosition(Vector3 position)
         {
+            transform.position = position;
         }
 
         public void setVisible(bool b)
         {
+            sprite_renderer.enabled = b;
         }
 
         public bool isVisible()
         {
-            return false;
+            return sprite_renderer.enabled;
         }
 
         public AnimatorStateInfo getCurrentStateInfo()
         {
-            return default(AnimatorStateInfo);
+            return animator.GetCurrentAnimatorStateInfo(0);
         }
     }
 }

@@ -2,16 +2,13 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// an object's main image
-    /// </summary>
+    // an object's main image
     public class HitImage : MonoBehaviour
     {
-        /// <summary>
-        /// tints its renderer
-        /// </summary>
+        // tints its renderer
         public void SetBaseColor(Color color)
         {
+            GetComponent<SpriteRenderer>().color = color;
         }
     }
 }

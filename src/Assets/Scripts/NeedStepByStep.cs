@@ -3,35 +3,48 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>
-    /// a stage with several workers pays its need step by step while they work
-    /// </summary>
+    // a stage with several workers pays its need step by step while they work: the need split into steps parts
     public class NeedStepByStep : MonoBehaviour
     {
+        public int steps = 10;
         public UnityEvent to_do_when_stop;
 
-        /// <summary>
-        /// pays the next step; the progress 0..1, or -1 when it cannot be paid
-        /// </summary>
+        private int paid_steps;
+        private ResourceList shown_need;
+
+        // pays one step for each worker; the progress 0..1, or -1 when a step cannot be paid
         public float getNextStep(int workers)
         {
-            return 0;
+            for (int i = 0; i < workers && paid_steps < steps; i++)
+            {
+                if (!CLevelController.Instance.EnoughAndConsiderPrice(getCurrentNeed()))
+                    return -1;
+                paid_steps++;
+            }
+            float ratio = (float)paid_steps / steps;
+            if (paid_steps >= steps)
+                paid_steps = 0;
+            return ratio;
         }
 
-        /// <summary>
-        /// what the next step costs
-        /// </summary>
+        // what the next step costs
         public ResourceList getCurrentNeed()
         {
-            return null;
+            var need = new ResourceList();
+            Stage stage = GetComponent<CUniversalObject>().config.getCurrentStage();
+            if (stage != null)
+                foreach (var pair in stage.Need.Resources)
+                    need.AddResource(pair.Key, pair.Value * (paid_steps + 1) / steps - pair.Value * paid_steps / steps);
+            return need;
         }
 
-        /// <summary>
-        /// the cost changed since last asked
-        /// </summary>
+        // the next step's cost changed since last asked
         public bool needIsChanged()
         {
-            return false;
+            ResourceList need = getCurrentNeed();
+            bool changed = shown_need == null || !(need >= shown_need && shown_need >= need);
+            shown_need = need;
+            return changed;
         }
     }
 }

@@ -1,8 +1,6 @@
 namespace game
 {
-    /// <summary>
-    /// one stage of a level object: its price, income, workers and work time
-    /// </summary>
+    // one stage of a level object: its price, income, workers and work time
     [System.Serializable]
     public class Stage
     {

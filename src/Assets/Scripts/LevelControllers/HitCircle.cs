@@ -2,20 +2,32 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// circle under the object the mouse is over
-    /// </summary>
+    // the circle under the object the mouse is over
     public class HitCircle : MonoBehaviour
     {
-        /// <summary>
-        /// the circle at template, tinted by whether need can be paid and the place reached
-        /// </summary>
+        public SpriteRenderer circle;
+
+        // the circle at template: green when need can be paid and the place reached, red when not, plain without a need
         public void showCircle(GameObject template, ResourceList need, int place_pos = -1)
         {
+            if (template == null)
+            {
+                hideCircle();
+                return;
+            }
+            circle.transform.position = template.transform.position;
+            if (need == null)
+                circle.color = Color.white;
+            else if (CLevelController.Instance.EnoughResources(need) && (place_pos < 0 || CWaypoins.Instance.getPath(CUnitController.Instance.place_pos, place_pos) != null))
+                circle.color = CommonIncludes.ConvertColor(0, 255, 0, 255);
+            else
+                circle.color = Color.red;
+            circle.enabled = true;
         }
 
         public void hideCircle()
         {
+            circle.enabled = false;
         }
     }
 }

@@ -4,15 +4,11 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// resources (and other items) by sprite with their counts
-    /// </summary>
+    // resources (and other items) by sprite with their counts
     [System.Serializable]
     public class ResourceList : Dictionary<Sprite, int>
     {
-        /// <summary>
-        /// the level's base resources: food, wood, gold, mana (set by CLevelController)
-        /// </summary>
+        // the level's base resources: food, wood, gold, mana (set by CLevelController)
         public static Sprite[] BaseResources;
 
         public ResourceList()
@@ -24,9 +20,7 @@ namespace game
             AddResource(sprite, count);
         }
 
-        /// <summary>
-        /// 0 for a missing key
-        /// </summary>
+        // 0 for a missing key
         public new int this[Sprite key]
         {
             get
@@ -69,9 +63,7 @@ namespace game
             return copy;
         }
 
-        /// <summary>
-        /// sum of all counts
-        /// </summary>
+        // sum of all counts
         public int summaryValues()
         {
             int sum = 0;
@@ -80,9 +72,7 @@ namespace game
             return sum;
         }
 
-        /// <summary>
-        /// count by the sprite's name, 0 when there is none
-        /// </summary>
+        // count by the sprite's name, 0 when there is none
         public int getValue(string name)
         {
             foreach (var pair in this)
@@ -91,9 +81,7 @@ namespace game
             return 0;
         }
 
-        /// <summary>
-        /// adds counts by base index (food, wood, gold, mana); zeros are skipped
-        /// </summary>
+        // adds counts by base index (food, wood, gold, mana); zeros are skipped
         public void AddBaseResource(int[] counts)
         {
             if (counts == null || BaseResources == null)
@@ -103,9 +91,7 @@ namespace game
                     AddResource(BaseResources[i], counts[i]);
         }
 
-        /// <summary>
-        /// every need of right is met by left
-        /// </summary>
+        // every need of right is met by left
         public static bool operator >=(ResourceList left, ResourceList right)
         {
             if ((object)right == null)
@@ -119,9 +105,7 @@ namespace game
             return true;
         }
 
-        /// <summary>
-        /// every need of left is met by right
-        /// </summary>
+        // every need of left is met by right
         public static bool operator <=(ResourceList left, ResourceList right)
         {
             return right >= left;
@@ -132,9 +116,7 @@ namespace game
             return getBaseIndex(sprite) >= 0;
         }
 
-        /// <summary>
-        /// index in BaseResources, -1 when it is not a base resource
-        /// </summary>
+        // index in BaseResources, -1 when it is not a base resource
         public static int getBaseIndex(Sprite sprite)
         {
             if (sprite == null || BaseResources == null)
@@ -142,17 +124,12 @@ namespace game
             return Array.IndexOf(BaseResources, sprite);
         }
 
-        /// <summary>
-        /// shown to the player: a base resource or an inventory item
-        /// </summary>
+        // shown to the player: a base resource or an item of the level's inventory (objective sprites are not)
         public static bool isNeedShow(Sprite sprite)
         {
             if (sprite == null)
                 return false;
-            if (isBase(sprite))
-                return true;
-            // other items: which ones the inventory hides (objective sprites) is not decided yet
-            return true;
+            return isBase(sprite) || CUIinventory.isShown(sprite);
         }
     }
 }
