@@ -32,6 +32,8 @@ public class Host
     public bool Start(string scene, BUILDS_TYPE build)
     {
         GameController.build = build;
+        // a level started directly plays its number, as the map's play would have set it
+        if (scene.StartsWith("Level_") && int.TryParse(scene.Substring(6), out int level)) GameController.Current_level_number = level;
         Engine.Reset();
         SceneManager.sceneLoaded -= Scenes.OnSceneLoaded;
         SceneManager.sceneLoaded += Scenes.OnSceneLoaded;
@@ -150,7 +152,7 @@ public class Host
         if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
         else n = 1;
         foreach (var go in Engine.Walk(false))
-            if (go.activeInHierarchy && (go.name == name || Path(go).EndsWith("/" + name)) && --n == 0)
+            if (go.activeInHierarchy && (go.name == name || ("/" + Path(go)).EndsWith("/" + name)) && --n == 0)
                 return go;
         return null;
     }

@@ -1,5 +1,5 @@
 // The scene of a level: one small layout serves every Level_N. The roads: home (p0) - crossing (p1) -
-// wolves (p2) - lumbercamp (p3); off the crossing a tree (p4) and a bridge (p5); beside home a well (p6).
+// wolves (p2) - lumbercamp (p3); off the crossing a tree (p4) and a bridge (p5); beside home an altar (p6).
 using System.Collections.Generic;
 using game;
 using UnityEngine;
@@ -11,7 +11,7 @@ public static partial class Scenes
     static void BuildLevel()
     {
         Sprite food = Sprite("food"), wood = Sprite("wood"), gold = Sprite("gold"), mana = Sprite("mana");
-        Sprite water = Sprite("water"), bridge_built = Sprite("bridge_built");
+        Sprite crystal = Sprite("crystal"), bridge_built = Sprite("bridge_built");
 
         ResourceList Res(params (Sprite sprite, int count)[] items)
         {
@@ -144,9 +144,9 @@ public static partial class Scenes
 
         // the item panel and the objectives
         var items = Obj("inventory", canvas);
-        inventory.items.Add(water);
-        inventory.count_texts.Add(Label(items, "water", "", false));
-        Add<Image>(inventory.count_texts[0].gameObject, "icon").sprite = water;
+        inventory.items.Add(crystal);
+        inventory.count_texts.Add(Label(items, "crystal", "", false));
+        Add<Image>(inventory.count_texts[0].gameObject, "icon").sprite = crystal;
         var goals = Obj("objectives", canvas);
         for (int i = 0; i < config.objectives.Count; i++)
         {
@@ -238,9 +238,13 @@ public static partial class Scenes
         wolves.config.arr_stage[0].danger = true;
         wolves.config.arr_stage[0].interaction.EndInteraction.AddListener(() => wolves.transform.Find("main_image").gameObject.SetActive(false));
 
-        // a well that fills by itself
-        var well = Thing("well", points[6], new[] { NewStage(20, Res(), Res((water, 1)), "", 1, E_PEOPLE_TYPE.E_TIME) }, "well");
-        well.config.arr_stage[0].interaction.EndInteraction.AddListener(well.AddAllIncome);
+        // an altar that grows a crystal by itself, then gives mana for a prayer
+        var altar = Thing("mana_altar", points[6], new[] { NewStage(20, Res(), Res((crystal, 1)), "", 1, E_PEOPLE_TYPE.E_TIME), NewStage(2, Res((mana, 20)), Res((mana, 30)), "pray") },
+            "altar", "altar_glowing");
+        altar.config.arr_stage[0].StageName = "default_stage";
+        altar.config.arr_stage[0].interaction.EndInteraction.AddListener(altar.AddAllIncome);
+        altar.config.arr_stage[0].interaction.EndInteraction.AddListener(altar.GetComponentInChildren<CImageHolder>().NextSprite);
+        altar.config.arr_stage[1].StageName = "press_stage";
 
         // a bridge that two workers build, paying step by step
         var bridge = Thing("bridge", points[5], new[] { NewStage(0, Res((wood, 20), (food, 10)), Res(), "build", 2) }, "bridge_0", "bridge_1", "bridge_2", "bridge");

@@ -14,6 +14,7 @@ namespace game
 
         private CUniversalObject target;
         private List<Point> route = new List<Point>();
+        private Point last_point;
         private Vector3 end_position;
         private bool walking;
         private bool scary;
@@ -41,6 +42,7 @@ namespace game
                 arrive();
             else
             {
+                last_point = route[0];
                 route.RemoveAt(0);
                 // a point on the way fell into danger: another road, or home
                 if (target && route.Exists(p => p.isDanger() && p != route[route.Count - 1]) && !walkTo(target.getPlacePos(), end_position))
@@ -75,6 +77,9 @@ namespace game
             List<Point> path = CWaypoins.Instance.getPath(CWaypoins.Instance.getNearPoint(transform.position), point);
             if (path == null)
                 return false;
+            // on a road whose other end the new way takes next: no detour over the nearer end
+            if (walking && route.Count > 0 && path.Count > 1 && (path[0] == route[0] ? path[1] == last_point : path[0] == last_point && path[1] == route[0]))
+                path.RemoveAt(0);
             route = path;
             end_position = end;
             walking = true;

@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace game
@@ -18,6 +19,8 @@ namespace game
 			int n;
 			if (name.StartsWith("Level_") && int.TryParse(name.Substring(6), out n))
 				GameController.Current_level_number = n;
+			//a level left from its paused menu does not keep the pause
+			Time.timeScale = 1;
 			SceneManager.LoadScene(name);
 		}
 	}
