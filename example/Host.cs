@@ -148,11 +148,10 @@ public class Host
     // an active object by name, or by the end of its path; NAME#N: the Nth of that name
     public static GameObject Find(string name)
     {
-        int hash = name.LastIndexOf('#'), n = 1;
-        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
-        else n = 1;
+        int n = 1, hash = name.LastIndexOf('#');
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out int nth)) { n = nth; name = name.Substring(0, hash); }
         foreach (var go in Engine.Walk(false))
-            if (go.activeInHierarchy && (go.name == name || ("/" + Path(go)).EndsWith("/" + name)) && --n == 0)
+            if (go.activeInHierarchy && ("/" + Path(go)).EndsWith("/" + name) && --n == 0)
                 return go;
         return null;
     }
