@@ -58,7 +58,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
     }
 
@@ -68,7 +67,6 @@ namespace UnityEngine
         internal static bool quitRequested;
         public static bool isQuitting { get { return quitRequested; } }
         public static void Quit() { quitRequested = true; }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         // a folder that the host or a test sets
         public static string persistentDataPath
         {
@@ -106,11 +104,8 @@ namespace UnityEngine
             foreach (var pair in Values) lines.Add(Uri.EscapeDataString(pair.Key) + "=" + Uri.EscapeDataString(pair.Value));
             File.WriteAllLines(FilePath, lines);
         }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? v : defaultValue; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; Save(); }
-        public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue; }
-        public static void SetInt(string key, int value) { SetString(key, value.ToString()); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
     }
 
@@ -214,7 +209,7 @@ namespace UnityEngine
     }
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         protected override Vector2 Size { get { return size; } }
     }
     public class CircleCollider2D : Collider2D
@@ -232,22 +227,18 @@ namespace UnityEngine
         internal string state;
         public bool IsName(string name) { return state == name; }
     }
-    // keeps the state last played, the floats and the triggers
+    // keeps the state last played; floats and triggers drive nothing here
     public class Animator : Behaviour
     {
         static readonly Dictionary<int, string> names = new Dictionary<int, string>();
         string state = "";
-        readonly Dictionary<int, float> floats = new Dictionary<int, float>();
-        readonly HashSet<int> triggers = new HashSet<int>();
 
         public static int StringToHash(string name) { int h = name.GetHashCode(); names[h] = name; return h; }
         public void Play(string stateName, int layer = -1, float normalizedTime = 0) { state = stateName; }
         public void Play(int stateHash, int layer = -1, float normalizedTime = 0) { names.TryGetValue(stateHash, out state); }
-        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
-        public void SetFloat(int id, float value) { floats[id] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(StringToHash(name), out var v) ? v : 0; }
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void SetTrigger(int id) { triggers.Add(id); }
+        public void SetFloat(string name, float value) { }
+        public void SetFloat(int id, float value) { }
+        public void SetTrigger(int id) { }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { state = state }; }
     }
 
@@ -256,7 +247,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }

@@ -77,7 +77,6 @@ namespace UnityEngine.UI
         public OnValidateInput onValidateInput;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public Text textComponent;
-        public bool isFocused { get; private set; }
         [SerializeField] string current = "";
         public string text
         {
@@ -91,7 +90,7 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void ActivateInputField() { isFocused = true; }
+        public void ActivateInputField() { }
         // a typed character, through onValidateInput
         public void Append(char input)
         {
