@@ -163,8 +163,8 @@ public class GamePanelTests
             menu = new GameObject("menu").AddComponent<GamePanel>();
             players = new GameObject("players").AddComponent<GamePanel>();
             create = new GameObject("create").AddComponent<GamePanel>();
-            Frames.Set(players, "Parent", menu);
-            Frames.Set(create, "Parent", players);
+            Scenes.Set(players, "Parent", menu);
+            Scenes.Set(create, "Parent", players);
             players.gameObject.SetActive(false);
             create.gameObject.SetActive(false);
         });

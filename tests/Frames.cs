@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using game;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -49,15 +48,4 @@ static class Frames
     }
 
     public static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
-
-    // a private serialized field, as the editor sets it
-    public static void Set(object target, string field, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new ArgumentException(field);
-    }
 }

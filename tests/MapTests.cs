@@ -16,7 +16,7 @@ public class MapTests
     // a fresh player whose profile holds the given properties; "levelA-B_medal" sets a range
     static void Profile(params (string key, int value)[] properties)
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "map-tests-" + Guid.NewGuid().ToString("N"));
+        Frames.NewData();
         CProfileManager.createProfile("tester");
         foreach (var (key, value) in properties)
         {
@@ -33,16 +33,9 @@ public class MapTests
         loaded.Clear();
         SceneManager.sceneLoaded -= Record;
         SceneManager.sceneLoaded += Record;
-        var host = new Host(TextWriter.Null);
-        Assert.True(host.Start("MapScene", Host.ParseBuild(build)));
+        var host = Frames.Start("MapScene", Host.ParseBuild(build));
         loaded.Clear();
         return host;
-    }
-
-    // what the screen shows at the object whose path ends so, or null
-    static string Shown(string end)
-    {
-        return Host.Screen().Where(p => p.Key.EndsWith("/" + end)).Select(p => p.Value).FirstOrDefault();
     }
 
     static Vector3 At(string name) { return Host.Find(name).transform.position; }
@@ -67,13 +60,13 @@ public class MapTests
         Profile(("level1_medal", 3), ("level2_medal", 2), ("level3_medal", 1), ("level4_medal", -1), ("level51_medal", 1), ("level52_medal", -1), ("award1_", 5));
         var host = Map();
 
-        Assert.Equal("[gold_icon]", Shown("map/Level_1"));
-        Assert.Equal("[silver_icon]", Shown("map/Level_2"));
-        Assert.Equal("[bronze_icon]", Shown("map/Level_3"));
-        Assert.Equal("[standard_icon]", Shown("map/Level_4"));
-        Assert.Null(Shown("map/Level_5"));
-        Assert.Null(Shown("map/Level_51"));
-        Assert.Equal("3/50", Shown("complete_se_text"));
+        Assert.Equal("[gold_icon]", Frames.Shown("map/Level_1"));
+        Assert.Equal("[silver_icon]", Frames.Shown("map/Level_2"));
+        Assert.Equal("[bronze_icon]", Frames.Shown("map/Level_3"));
+        Assert.Equal("[standard_icon]", Frames.Shown("map/Level_4"));
+        Assert.Null(Frames.Shown("map/Level_5"));
+        Assert.Null(Frames.Shown("map/Level_51"));
+        Assert.Equal("3/50", Frames.Shown("complete_se_text"));
         Assert.Equal("1/15", Host.Find("Canvas").GetComponent<TmpMapScene>().complete_ce_text.GetComponent<UnityEngine.UI.Text>().text);
         Assert.Equal(At("Level_4"), At("finger"));
         Assert.Equal(new[] { 1, 2, 4 }, new[] { "award1_", "award24_", "award2_" }.Select(CProfileManager.getProperty));
@@ -97,20 +90,20 @@ public class MapTests
         var host = Map();
 
         host.Execute("hover Level_3");
-        Assert.Equal("3", Shown("level_number"));
+        Assert.Equal("3", Frames.Shown("level_number"));
         Assert.Equal(new[] { "2", "1:35", "1200", "1:20", "1500" },
-            new[] { "complete_count", "time_value", "total_value", "best_time_value", "best_total_value" }.Select(Shown));
+            new[] { "complete_count", "time_value", "total_value", "best_time_value", "best_total_value" }.Select(Frames.Shown));
 
         host.Execute("leave Level_3");
-        Assert.Null(Shown("bubble"));
+        Assert.Null(Frames.Shown("bubble"));
         host.Execute("hover Level_101");
-        Assert.Null(Shown("level_number"));
-        Assert.Equal(TextReplaceController.getTextByKey("MiniGame1"), Shown("mini_game_name"));
-        Assert.Equal(new[] { "7", "3", "2500", "4" }, new[] { "bats_value", "bags_value", "best_total_value", "complete_count" }.Select(Shown));
+        Assert.Null(Frames.Shown("level_number"));
+        Assert.Equal(TextReplaceController.getTextByKey("MiniGame1"), Frames.Shown("mini_game_name"));
+        Assert.Equal(new[] { "7", "3", "2500", "4" }, new[] { "bats_value", "bags_value", "best_total_value", "complete_count" }.Select(Frames.Shown));
 
         host.Execute("hover SwitchButton");
-        Assert.Equal(TextReplaceController.getTextByKey("CollectionLevels"), Shown("simple_text"));
-        Assert.Null(Shown("mini_game_name"));
+        Assert.Equal(TextReplaceController.getTextByKey("CollectionLevels"), Frames.Shown("simple_text"));
+        Assert.Null(Frames.Shown("mini_game_name"));
     }
 
     [Fact]
@@ -134,16 +127,16 @@ public class MapTests
         var host = Map();
         host.Execute("click SwitchButton");
         host.Execute("wait 1.1");
-        Assert.Null(Shown("map/Level_1"));
-        Assert.Equal("[standard_icon]", Shown("map/Level_51"));
-        Assert.Null(Shown("map/Level_52"));
-        Assert.NotNull(Shown("complete_ce_text"));
-        Assert.Null(Shown("complete_se_text"));
+        Assert.Null(Frames.Shown("map/Level_1"));
+        Assert.Equal("[standard_icon]", Frames.Shown("map/Level_51"));
+        Assert.Null(Frames.Shown("map/Level_52"));
+        Assert.NotNull(Frames.Shown("complete_ce_text"));
+        Assert.Null(Frames.Shown("complete_se_text"));
         Assert.Equal(At("Level_51"), At("finger"));
         host.Execute("click SwitchButton");
         host.Execute("wait 1.1");
-        Assert.Equal("[gold_icon]", Shown("map/Level_1"));
-        Assert.Null(Shown("map/Level_51"));
+        Assert.Equal("[gold_icon]", Frames.Shown("map/Level_1"));
+        Assert.Null(Frames.Shown("map/Level_51"));
 
         var map = (RectTransform)Host.Find("map").transform;
         var start = map.anchoredPosition;
@@ -165,11 +158,11 @@ public class MapTests
         var host = Map();
 
         host.Execute("hover Level_1");
-        Assert.Equal(new[] { "1:05", "10:00" }, new[] { "time_value", "best_time_value" }.Select(Shown));
-        Assert.Null(Shown("first_time_text"));
+        Assert.Equal(new[] { "1:05", "10:00" }, new[] { "time_value", "best_time_value" }.Select(Frames.Shown));
+        Assert.Null(Frames.Shown("first_time_text"));
         host.Execute("hover Level_2");
-        Assert.Equal("2", Shown("level_number"));
-        Assert.NotNull(Shown("first_time_text"));
+        Assert.Equal("2", Frames.Shown("level_number"));
+        Assert.NotNull(Frames.Shown("first_time_text"));
         foreach (var holder in new[] { "complete_holder", "last_time_holder", "best_time_holder", "best_total_holder" })
             Assert.DoesNotContain(Host.Screen().Keys, k => k.Contains("/" + holder + "/"));
     }
@@ -181,17 +174,17 @@ public class MapTests
         var host = Map();
 
         host.Execute("hover Level_1001");
-        Assert.Equal(TextReplaceController.getTextByKey("MiniGame2"), Shown("mini_game_name"));
-        Assert.Equal(new[] { "2 / 3", "900", "3" }, new[] { "horses_value", "best_total_value", "complete_count" }.Select(Shown));
-        Assert.Null(Shown("bats_value"));
+        Assert.Equal(TextReplaceController.getTextByKey("MiniGame2"), Frames.Shown("mini_game_name"));
+        Assert.Equal(new[] { "2 / 3", "900", "3" }, new[] { "horses_value", "best_total_value", "complete_count" }.Select(Frames.Shown));
+        Assert.Null(Frames.Shown("bats_value"));
         host.Execute("hover Level_102");
-        Assert.Equal(TextReplaceController.getTextByKey("MiniGame1"), Shown("mini_game_name"));
-        Assert.NotNull(Shown("first_time_text"));
-        Assert.Null(Shown("horses_value"));
-        Assert.Null(Shown("best_total_value"));
+        Assert.Equal(TextReplaceController.getTextByKey("MiniGame1"), Frames.Shown("mini_game_name"));
+        Assert.NotNull(Frames.Shown("first_time_text"));
+        Assert.Null(Frames.Shown("horses_value"));
+        Assert.Null(Frames.Shown("best_total_value"));
         host.Execute("hover Level_5");
-        Assert.Equal("5", Shown("level_number"));
-        Assert.Null(Shown("mini_game_name"));
+        Assert.Equal("5", Frames.Shown("level_number"));
+        Assert.Null(Frames.Shown("mini_game_name"));
     }
 
     [Fact]
