@@ -2,9 +2,7 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// marks the part of a building that follows its stages; nothing reads it here
-    /// </summary>
+    // marks the part of a building that follows its stages; nothing reads it here
     public class StageChanger : MonoBehaviour
     {
     }

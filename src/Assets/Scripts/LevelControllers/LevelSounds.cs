@@ -2,9 +2,7 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// the level's common sounds
-    /// </summary>
+    // the level's common sounds
     public class LevelSounds : MonoBehaviour
     {
         public AudioClip add_resource;

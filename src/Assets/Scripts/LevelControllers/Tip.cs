@@ -1,8 +1,6 @@
 namespace game
 {
-    /// <summary>
-    /// a tip of the result panel; only a field refers to it
-    /// </summary>
+    // a tip of the result panel; only a field refers to it
     public class Tip
     {
     }

@@ -4,19 +4,13 @@ using UnityEngine;
 
 namespace game
 {
-    /// <summary>
-    /// helpers shared by the game's scripts
-    /// </summary>
+    // helpers shared by the game's scripts
     public static class CommonIncludes
     {
-        /// <summary>
-        /// "no position": CLevelController checks float.IsNaN(pos.x)
-        /// </summary>
+        // "no position": CLevelController checks float.IsNaN(pos.x)
         public static readonly Vector3 NanVector3 = new Vector3(float.NaN, float.NaN, float.NaN);
 
-        /// <summary>
-        /// first descendant with that name at any depth (depth first, inactive ones too), else null
-        /// </summary>
+        // first descendant with that name at any depth (depth first, inactive ones too), else null
         public static GameObject getChildGameObject(this GameObject parent, string name)
         {
             if (parent == null)
@@ -38,26 +32,20 @@ namespace game
             return null;
         }
 
-        /// <summary>
-        /// color from 0-255 components
-        /// </summary>
+        // color from 0-255 components
         public static Color ConvertColor(int r, int g, int b, int a)
         {
             return new Color(r / 255f, g / 255f, b / 255f, a / 255f);
         }
 
-        /// <summary>
-        /// coroutine: calls action after t seconds
-        /// </summary>
+        // coroutine: calls action after t seconds
         public static IEnumerator doAfterSeconds(float t, Action action)
         {
             yield return new WaitForSeconds(t);
             action();
         }
 
-        /// <summary>
-        /// coroutine: calls action each frame with a value going from "from" to "to" in time seconds, last with "to"
-        /// </summary>
+        // coroutine: calls action each frame with a value going from "from" to "to" in time seconds, last with "to"
         public static IEnumerator universalTimeLerp(float from, float to, float time, Action<float> action)
         {
             float elapsed = 0f;
@@ -70,37 +58,15 @@ namespace game
             action(to);
         }
 
-        /// <summary>
-        /// coroutine: as universalTimeLerp from "from" to "to", then (when back) from "to" to "from" in time seconds again, last with "from"
-        /// </summary>
+        // coroutine: as universalTimeLerp from "from" to "to", then (when back) from "to" to "from" again, last with "from"
         public static IEnumerator universalPingPongLerp(float from, float to, float time, bool back, Action<float> action)
         {
-            float elapsed = 0f;
-            while (elapsed < time)
-            {
-                action(Mathf.Lerp(from, to, elapsed / time));
-                yield return null;
-                elapsed += Time.deltaTime;
-            }
-            if (!back)
-            {
-                action(to);
-                yield break;
-            }
-
-            elapsed = 0f;
-            while (elapsed < time)
-            {
-                action(Mathf.Lerp(to, from, elapsed / time));
-                yield return null;
-                elapsed += Time.deltaTime;
-            }
-            action(from);
+            yield return universalTimeLerp(from, to, time, action);
+            if (back)
+                yield return universalTimeLerp(to, from, time, action);
         }
 
-        /// <summary>
-        /// shows or hides every renderer below obj (its own too, inactive ones too)
-        /// </summary>
+        // shows or hides every renderer below obj (its own too, inactive ones too)
         public static void setAllChildVisible(GameObject obj, bool b)
         {
             foreach (Renderer r in obj.GetComponentsInChildren<Renderer>(true))

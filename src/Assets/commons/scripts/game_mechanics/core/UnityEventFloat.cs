@@ -2,9 +2,7 @@ using UnityEngine.Events;
 
 namespace game
 {
-    /// <summary>
-    /// UnityEvent with a float argument (Interaction.StartInteraction gets the stage's work time)
-    /// </summary>
+    // UnityEvent with a float argument (Interaction.StartInteraction gets the stage's work time)
     [System.Serializable]
     public class UnityEventFloat : UnityEvent<float>
     {
