@@ -34,6 +34,7 @@ public class Host
         GameController.build = build;
         // a level started directly plays its number, as the map's play would have set it
         if (scene.StartsWith("Level_") && int.TryParse(scene.Substring(6), out int level)) GameController.Current_level_number = level;
+        if (scene.StartsWith("MiniGame1_") && int.TryParse(scene.Substring(10), out int game)) GameController.Current_level_number = 100 + game;
         Engine.Reset();
         SceneManager.sceneLoaded -= Scenes.OnSceneLoaded;
         SceneManager.sceneLoaded += Scenes.OnSceneLoaded;
@@ -109,7 +110,8 @@ public class Host
         var button = target.GetComponent<Button>();
         var toggle = target.GetComponent<Toggle>();
         if (button != null) { if (button.interactable) button.onClick.Invoke(); return; }
-        if (toggle != null) { if (toggle.interactable) toggle.isOn = true; return; }
+        // a click flips a toggle; one in a group that can't be switched off stays on
+        if (toggle != null) { if (toggle.interactable && !(toggle.isOn && toggle.group != null && !toggle.group.allowSwitchOff)) toggle.isOn = !toggle.isOn; return; }
         Input.mousePosition = target.transform.position;
         target.SendMessage("OnMouseEnter");
         target.SendMessage("OnMouseOver");

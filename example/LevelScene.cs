@@ -1,6 +1,7 @@
 // The scene of a level: one small layout serves every Level_N. The roads: home (p0) - crossing (p1) -
 // wolves (p2) - lumbercamp (p3); off the crossing a tree (p4) and a bridge (p5); beside home an altar (p6).
 using System.Collections.Generic;
+using System.Linq;
 using game;
 using UnityEngine;
 using UnityEngine.Events;
@@ -55,7 +56,8 @@ public static partial class Scenes
             uni.NameTitle = "title_" + name;
             uni.config.arr_stage = stages;
             Obj("offset_point", go).transform.localPosition = new Vector3(0, -0.5f);
-            SpriteChild(go, "marker_V", "marker_V", false);
+            // a marker for each worker its stages take
+            for (int i = 0; i < stages.Max(s => s.Workers.Length); i++) SpriteChild(go, i == 0 ? "marker_V" : "marker_V" + i, "marker_V", false);
             if (images.Length == 0) return uni;
             SpriteChild(go, "marker_X", "marker_X", false);
             Obj("bubble_pos", go).transform.localPosition = new Vector3(0, 1);

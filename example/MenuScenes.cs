@@ -59,10 +59,12 @@ public static partial class Scenes
             Obj("mark", slot.gameObject, false).AddComponent<Image>().sprite = Sprite("mark");
         }
         string[] modes = { "mode_normal", "mode_easy", "mode_hard" };
+        var group = players.gameObject.AddComponent<ToggleGroup>();
         for (int i = 0; i < modes.Length; i++)
         {
             int index = i;
             var toggle = Toggle(players.gameObject, modes[i]);
+            toggle.group = group;
             Label(toggle.gameObject, "label", modes[i].Substring(5));
             newPlayer.modeButtons.Add(toggle);
             toggle.onValueChanged.AddListener(on =>
@@ -86,7 +88,7 @@ public static partial class Scenes
         newPlayer.create_panel_ok_button = Button(create.gameObject, "ok_button", newPlayer.createNewPlayer);
         newPlayer.create_panel_cancel_button = Button(create.gameObject, "cancel_button", () => newPlayer.activateCreatePanel(false));
 
-        var error = Panel(canvas, "error_panel", players);
+        var error = Panel(canvas, "error_panel");
         newPlayer.error_panel = error.gameObject;
         Label(error.gameObject, "title");
         Button(error.gameObject, "error_ok_button", error.Close);
@@ -151,7 +153,7 @@ public static partial class Scenes
             for (int sub = 1; sub <= (page == 1 ? 2 : 1); sub++)
             {
                 var subscene = new CartoonSubscene { img = Sprite("cartoon" + number + "_" + page), strings = new List<string>(), bubbles = new List<GameObject>() };
-                subscene.strings.Add("Cartoon" + number + "_" + (page == 1 ? sub : page));
+                subscene.strings.Add("Cartoon" + number + "_" + (page == 1 ? sub : page + 1));
                 subscene.bubbles.Add(Obj("bubble" + sub, scene.gameObject, false));
                 scene.subscenes.Add(subscene);
             }
@@ -203,7 +205,7 @@ public static partial class Scenes
             bat.silver_collider.Add(head);
             var wings = Add<BoxCollider2D>(bat.body, "wings");
             wings.size = new Vector2(200, 40);
-            wings.transform.localPosition = new Vector3(0, 40, 0);
+            wings.transform.localPosition = new Vector3(0, 60, 0);
             bat.bronze_collider.Add(wings);
             bat.fly_bag = Obj("fly_bag", bat.body, false);
             bat.fly_bag.AddComponent<Image>().sprite = Sprite("bag");

@@ -150,6 +150,9 @@ public class LevelTests
         host.Do("hover bridge");
         Assert.Equal("wood 2, food 1", Frames.Shown("bubble/need"));
         Assert.Equal(Color.white, Host.Find("bubble/need").GetComponent<Text>().color);
+        host.Do("click bridge", "click bridge", "rclick bridge", "rclick bridge");
+        Assert.Null(Worker(1).getTarget());
+        Assert.Null(Worker(2).getTarget());
         host.Do("click bridge", "click bridge");
         Assert.NotNull(Worker(1).getTarget());
         Assert.NotNull(Worker(2).getTarget());

@@ -122,7 +122,11 @@ public class MapTests
         finally { Console.SetError(stderr); }
         Assert.Contains("Tournament", error.ToString());
         Assert.Equal("MapScene", SceneManager.GetActiveScene().name);
-        Assert.NotNull(Host.Find("Level_1001"));
+        new Host(TextWriter.Null).Do("hover Level_3");
+        Assert.Equal("3", Frames.Shown("level_number"));
+        // back from a standard mini game, the standard side
+        Map(101).Execute("wait 1.1");
+        Assert.NotNull(Frames.Shown("map/Level_1"));
 
         var host = Map();
         host.Execute("click SwitchButton");
@@ -198,6 +202,8 @@ public class MapTests
         Assert.Equal("MiniGame1_5", Play("Level_105", 63));
         Assert.Equal(105, GameController.Current_level_number);
         Assert.Equal("Tournament", Play("Level_1005", 63));
+        Map(105).Execute("wait 1.1");
+        Assert.NotNull(Frames.Shown("map/Level_63"));
         var host = Map(63);
         host.Execute("wait 0.2");
         host.Execute("click Level_63");

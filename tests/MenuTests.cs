@@ -60,6 +60,13 @@ public class MainMenuTests
         Assert.Equal("Eve", Frames.Shown("player0/name"));
         Assert.Equal("", Host.Find("player1").GetComponentInChildren<Text>().text);
         Assert.NotEqual(LOAD_COMPLETENESS.OK, CProfileManager.loadProfile("Bob", DIFFICULTY_NAMES.NORMAL, false));
+
+        // the only one: over the create panel
+        foreach (var file in Directory.GetFiles(Application.persistentDataPath, "*Eve*", SearchOption.AllDirectories))
+            File.AppendAllText(file, "level50_medal=3\n");
+        Frames.Start("MainMenu").Do("wait 0.1");
+        Assert.Contains("\"Eve\"", Frames.Shown("error_panel/title"));
+        Assert.NotNull(Host.Find("create_panel"));
     }
 
     [Fact]
@@ -78,8 +85,9 @@ public class MainMenuTests
         Assert.Equal(1, CProfileManager.getProperty("isShowHint"));
         Assert.Equal(0, CProfileManager.getProperty("level1_medal"));
         Assert.False(Host.Find("mode_normal").GetComponent<Toggle>().isOn);
-        host.Do("click mode_normal");
+        host.Do("click mode_normal", "click mode_normal");
         Assert.Equal(3, CProfileManager.getProperty("level1_medal"));
+        Assert.True(Host.Find("mode_normal").GetComponent<Toggle>().isOn);
     }
 
     [Fact]
@@ -93,12 +101,13 @@ public class MainMenuTests
 
         host.Do("click SettingsButton");
         Assert.Equal("=40", Frames.Shown("music_slider"));
-        host.Do("drag sound_slider 30 0", "click show_hint_toggle");
+        host.Do("drag sound_slider 30 0", "click show_hint_toggle", "click system_cursor_toggle", "click system_cursor_toggle");
 
         CProfileManager.loadProfile("Bob");
         Assert.Equal(30, CProfileManager.getProperty("sound_volume"));
         Assert.Equal(1, CProfileManager.getProperty("isShowHint"));
         Assert.Equal(40, CProfileManager.getProperty("music_volume"));
+        Assert.Equal(0, CProfileManager.getProperty("isSystemCursor"));
     }
 
     [Fact]
@@ -109,6 +118,8 @@ public class MainMenuTests
 
         host.Do("hover PlayButton");
         Assert.Equal(TextReplaceController.getTextByKey("hint_play"), Frames.Shown("hint_bubble/text"));
+        host.Do("hover ExtrasButton");
+        Assert.NotEqual("hint_extras", Frames.Shown("hint_bubble/text"));
         host.Do("leave PlayButton", "click PlayButton");
         Assert.NotNull(Host.Find("game_mode_panel/continue_button"));
         Assert.Null(Host.Find("game_mode_panel/buttons"));
@@ -158,6 +169,7 @@ public class ComicPuzzleTests
         Assert.Equal(TextReplaceController.getTextByKey("Cartoon2_2"), Frames.Shown("text1"));
         host.Do("click next_button", "wait 0.6");
         Assert.Equal("[cartoon2_2]", Frames.Shown("page2/picture"));
+        Assert.Equal(TextReplaceController.getTextByKey("Cartoon2_3"), Frames.Shown("text1"));
         host.Do("wait 10");
         Assert.Equal("MapScene", Frames.Scene);
 
@@ -202,7 +214,6 @@ public class BatGameTests
     {
         Frames.NewData();
         CProfileManager.createProfile("Bob");
-        GameController.Current_level_number = 102;
         var host = Frames.Start("MiniGame1_2");
 
         host.Do("click bat1/body/head");
@@ -214,11 +225,13 @@ public class BatGameTests
         host.Do("wait 12");
         Assert.Null(Host.Find("bat1/body/fly_bag"));
         Assert.NotEqual("[bag]", Frames.Shown("bat2/ground_bag"));
+        host.Do("click bat2/body/wings");
+        Assert.Contains("450", Frames.Shown("score"));
         host.Do("wait 30");
 
         Assert.Equal("MapScene", Frames.Scene);
         Assert.Equal(1, CProfileManager.getProperty("level102_complete_count"));
-        Assert.Equal(1, CProfileManager.getProperty("level102_best_bat"));
-        Assert.Equal(300, CProfileManager.getProperty("level102_best_total"));
+        Assert.Equal(2, CProfileManager.getProperty("level102_best_bat"));
+        Assert.Equal(450, CProfileManager.getProperty("level102_best_total"));
     }
 }

@@ -37,6 +37,7 @@ namespace UnityEngine.UI
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
+        public ToggleGroup group;
         [SerializeField] bool on;
         public bool isOn
         {
@@ -49,6 +50,12 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
+    }
+
+    // toggles of one group: whether the user may switch the one that is on off
+    public class ToggleGroup : Component
+    {
+        public bool allowSwitchOff;
     }
 
     public class Slider : Selectable

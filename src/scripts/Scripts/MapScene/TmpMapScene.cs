@@ -238,7 +238,8 @@ public class TmpMapScene : MonoBehaviour
 		showFirstTimeLevel();
 
 		// for fast switching collector mode
-		if(GameController.Current_level_number > 50)
+		System.Predicate<GameObject> is_current = delegate(GameObject lev) { return lev.name == "Level_" + GameController.Current_level_number; };
+		if(collect_levels.Exists(is_current) || mini_collect_levels.Exists(is_current))
 		{
 			blink_time = 0f;
 			switchButtons(null);
