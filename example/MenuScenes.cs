@@ -1,4 +1,4 @@
-// The scenes of the menus: MainMenu, Cartoon1 ... Cartoon9, PuzzleScene, MiniGame1_1 ... MiniGame1_5.
+// The scenes of the menus: MainMenu, Cartoon1 ... Cartoon9, PuzzleScene, MiniGame1_1 ... MiniGame1_5, BonusScene.
 using System.Collections.Generic;
 using game;
 using UnityEngine;
@@ -169,6 +169,18 @@ public static partial class Scenes
         puzzle.parts_holder = Obj("parts", canvas);
         for (int i = 1; i <= 6; i++) Add<Image>(puzzle.parts_holder, "puzzle_part" + i).sprite = Sprite("puzzle_part" + i);
         Button(canvas, "back_button", () => CSceneManager.Instance.moveToScene("MainMenu", false));
+    }
+
+    static void BuildBonus()
+    {
+        var canvas = Canvas("BonusScene");
+        var bonus = canvas.AddComponent<BonusScene>();
+        Label(canvas, "title", "Choose a bonus");
+        for (int i = 1; i <= 27; i++)
+        {
+            int index = i;
+            Label(Button(canvas, "bonus" + i, () => bonus.chooseBonus(index)).gameObject, "title");
+        }
     }
 
     static void BuildMiniGame()

@@ -255,6 +255,28 @@ public class LevelTests
     }
 
     [Fact]
+    public void PointsReachedOpenTheBonusSceneWhereTheChosenBonusGoesIntoTheProfile()
+    {
+        var host = Start(level: 1, build: "STANDART,CHEATS", properties: "bonus1_");
+        CProfileManager.setProperty("full_game_total", BonusScene.point_levels[0]);
+        host.Do("key Return");
+        ClickThroughDialog(host);
+        host.Do("click continue");
+        Assert.Equal("BonusScene", Frames.Scene);
+        Assert.Null(Host.Find("bonus1"));
+        Assert.Equal(Text("title_bonus2"), Frames.Shown("bonus2/title"));
+
+        host.Do("click bonus2");
+        Assert.Equal("MapScene", Frames.Scene);
+        CProfileManager.loadProfile("tester");
+        Assert.Equal(new[] { 1, 1 }, new[] { "bonus2_", "current_point_level" }.Select(CProfileManager.getProperty));
+        host.Do("click Level_2", "key Return");
+        ClickThroughDialog(host);
+        host.Do("click continue");
+        Assert.Equal("MapScene", Frames.Scene);
+    }
+
+    [Fact]
     public void MedalsFallOnTimeAndDayTurnsToNightUnlessFrozen()
     {
         var host = Start(level: 1);
