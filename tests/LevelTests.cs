@@ -346,14 +346,21 @@ public class LevelTests
         Assert.Null(Host.Find("level_button(Clone)#66"));
         Assert.Equal(TextReplaceController.getTextWithParameter("Level", 3), Frames.Shown("GuidePanel/level"));
 
-        host.Do("click level_button(Clone)#1");
-        Assert.Equal(TextReplaceController.getTextWithParameter("Level", 1), Frames.Shown("GuidePanel/level"));
-        Assert.Equal(TextReplaceController.getTextWithParameter("Task_Wood", 50) + "\n" + TextReplaceController.getTextWithParameter("Task_Build", "bridge"), Frames.Shown("GuidePanel/tasks"));
-        Assert.Equal(Text("M1_normal_advice"), Frames.Shown("GuidePanel/advice"));
-        Assert.Equal(Text("M1_normal_hint"), Frames.Shown("GuidePanel/hint"));
-        var strategy = Host.Find("GuidePanel/strategy").GetComponent<Text>().text.Split('\n').Where(s => s != "").ToArray();
-        for (int i = 0; i < strategy.Length; i++) Assert.Equal(i + 1 + ". " + Text("M1_normal_strategy" + (i + 1)), strategy[i]);
-        Assert.Equal("M1_normal_strategy" + (strategy.Length + 1), Text("M1_normal_strategy" + (strategy.Length + 1)));
+        // every level plays the one layout: 50 wood and the bridge; its own keys hold texts, not the keys themselves
+        foreach (int n in new[] { 1, 4, 40 })
+        {
+            host.Do("click level_button(Clone)#" + n);
+            string key = "M" + n + "_normal_";
+            Assert.Equal(TextReplaceController.getTextWithParameter("Level", n), Frames.Shown("GuidePanel/level"));
+            Assert.Equal(TextReplaceController.getTextWithParameter("Task_Wood", 50) + "\n" + TextReplaceController.getTextWithParameter("Task_Build", "bridge"), Frames.Shown("GuidePanel/tasks"));
+            Assert.Equal(Text(key + "advice"), Frames.Shown("GuidePanel/advice"));
+            Assert.Equal(Text(key + "hint"), Frames.Shown("GuidePanel/hint"));
+            Assert.DoesNotContain(key, Frames.Shown("GuidePanel/advice") + Frames.Shown("GuidePanel/hint"));
+            var strategy = Host.Find("GuidePanel/strategy").GetComponent<Text>().text.Split('\n').Where(s => s != "").ToArray();
+            Assert.NotEmpty(strategy);
+            for (int i = 0; i < strategy.Length; i++) Assert.Equal(i + 1 + ". " + Text(key + "strategy" + (i + 1)), strategy[i]);
+            Assert.Equal(key + "strategy" + (strategy.Length + 1), Text(key + "strategy" + (strategy.Length + 1)));
+        }
 
         host.Do("key Escape");
         Assert.Null(Host.Find("GuidePanel"));
