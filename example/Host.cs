@@ -92,7 +92,7 @@ public class Host
                 break;
             case "type":
                 var field = target.GetComponent<InputField>();
-                foreach (char c in line.Substring(line.IndexOf(name) + name.Length).TrimStart(' '))
+                foreach (char c in line.Substring(line.IndexOf(name, line.IndexOf(words[0]) + words[0].Length) + name.Length).TrimStart(' '))
                     field.Append(c);
                 break;
             default: output.WriteLine("unknown command " + words[0]); return true;

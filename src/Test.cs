@@ -20,7 +20,7 @@ public class Test : MonoBehaviour {
         dy.y *= 2;
         Vector3 yy = tailCalc(a, dy);
         yy.y /= 2;
-        Tail.position = yy;
+        Tail.position = runDirection.position + yy;
     }
 
     Vector3 tailCalc(Vector2 aV, Vector2 dyV)
@@ -36,7 +36,7 @@ public class Test : MonoBehaviour {
 
         if (a < axA) a = axA;
 
-        if (ayA < 0.0001f)
+        if (ayA < 0.0001f || dyL == 0)
             return -aV;
 
         var Δγ = Mathf.Sign(ax) * a * Mathf.Log((a + axA) / ayA);

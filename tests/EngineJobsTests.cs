@@ -35,6 +35,7 @@ public class WayFieldTests
         foreach (var p in path) Assert.True(field.PositionToCell(p) == ROAD_CELL_TYPE.ROAD);
         for (int i = 1; i < path.Count; i++) Assert.Equal(1f, Vector2.Distance(path[i - 1], path[i]), 3);
         Assert.Equal(9, path.Count);
+        Assert.Equal(new[] { new Vector2(-2, 0) }, field.FindPath(new Vector2(-2, 0), new Vector2(-2, 0)));
     }
 
     [Fact]
@@ -79,22 +80,29 @@ public class TailTests
         Frames.Load(() =>
         {
             test = new GameObject("runner").AddComponent<Test>();
+            test.transform.position = new Vector3(5, 3, 0);
             test.runDirection = test.transform;
             test.target = new GameObject("target").transform;
-            test.target.position = new Vector3(10, 0, 0);
+            test.target.position = new Vector3(15, 3, 0);
             test.Tail = new GameObject("tail").transform;
-            test.Tail.position = new Vector3(0, -0.5f, 0);
+            test.Tail.position = new Vector3(5, 2.5f, 0);
         });
 
+        // the tail's place relative to the runner
         Frames.Run(1);
-        var mid = test.Tail.position;
+        var mid = test.Tail.position - test.transform.position;
         Frames.Run(3);
-        var end = test.Tail.position;
+        var end = test.Tail.position - test.transform.position;
 
         Assert.True(mid.x < 0 && mid.y < 0);
         Assert.Equal(-1f, end.x, 2);
         Assert.Equal(0f, end.y, 2);
         Assert.Equal(1f, new Vector2(mid.x, mid.y * 2).magnitude, 3);
+
+        // with no way to go, the tail stays
+        test.target.position = test.transform.position;
+        Frames.Run(0.1f);
+        Assert.Equal(end, test.Tail.position - test.transform.position);
     }
 }
 
@@ -109,7 +117,7 @@ public class ImageHolderTests
             child.transform.SetParent(new GameObject("building").transform);
             if (image) child.AddComponent<UnityEngine.UI.Image>(); else child.AddComponent<SpriteRenderer>();
             holder = child.AddComponent<CImageHolder>();
-            for (int i = 0; i < 4; i++) holder.addSprite(new Sprite("frame" + i));
+            for (int i = 0; i < 4; i++) holder.addSprite(Scenes.Sprite("frame" + i));
         });
         return holder;
     }

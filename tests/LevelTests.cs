@@ -144,6 +144,12 @@ public class LevelTests
         var host = Start();
         host.Do("wait 10");
         Assert.Equal(0.5f, Host.Find("mana_altar/timing").GetComponent<Slider>().value, 1);
+        // a pause with time running, as after the level's end, holds the work
+        float half = Host.Find("mana_altar/timing").GetComponent<Slider>().value;
+        Level.game_pause = true;
+        host.Do("wait 5");
+        Assert.Equal(half, Host.Find("mana_altar/timing").GetComponent<Slider>().value, 3);
+        Level.game_pause = false;
         host.Do("wait 10.2");
         Assert.Equal("press_stage", Thing("mana_altar").config.getCurrentStage().StageName);
 
@@ -165,6 +171,12 @@ public class LevelTests
         Assert.Equal(-1, Thing("bridge").config.current_stage);
         Assert.Equal("[bridge]", Frames.Shown("bridge/main_image"));
         Assert.Equal("1/1", Frames.Shown("objective2"));
+
+        // a stage that starts when all its workers are there
+        host = Start();
+        Thing("bridge").config.arr_stage[0].isPapallelWorks = false;
+        host.Do("click bridge", "click bridge", "wait 5.3");
+        Assert.Equal(-1, Thing("bridge").config.current_stage);
     }
 
     [Fact]
@@ -192,6 +204,7 @@ public class LevelTests
         Assert.Equal("[lumbercamp_3]", Frames.Shown("lumbercamp/main_image"));
         Assert.True(camp.config.getCurrentStage().not_press);
         Assert.Equal(1, Count("lumbercamp_max"));
+        Assert.Equal(30, upgrade.upgrades[1].price.getValue("wood"));
         host.Do("click lumbercamp", "wait 0.5");
         Assert.Null(Worker(1).getTarget());
 
@@ -436,7 +449,7 @@ public class LevelTests
         Level.EnoughAndConsiderPrice(new ResourceList(crystal, 2));
         Assert.Null(Frames.Shown("inventory/crystal"));
 
-        var objective = new Sprite("bridge_built");
+        var objective = Scenes.Sprite("bridge_built");
         Thing("bridge").addObjectiveSprite(objective);
         Assert.False(ResourceList.isNeedShow(objective));
         Assert.Equal(1, Level.getInventoryObjectCount(objective));
@@ -516,12 +529,16 @@ public class LevelTests
     public void CallsOfTheLargerGameChangeObjectsAndPlaySounds()
     {
         var host = Start();
-        int before = Count("food") + Count("wood") + Count("gold");
+        int before = Count("food") + Count("wood") + Count("gold") + Count("mana");
         Level.AddRandomRes(new Vector3(1, 2, 0));
-        int added = Count("food") + Count("wood") + Count("gold") - before;
+        int added = Count("food") + Count("wood") + Count("gold") + Count("mana") - before;
         Assert.True(added >= 20 && added <= 45 && added % 5 == 0);
         host.Do("wait 0.1");
         Assert.Equal(added.ToString(), Frames.Shown("income_text(Clone)"));
+        // mana, the fourth, comes out too
+        int mana = Count("mana");
+        for (int i = 0; i < 60 && Count("mana") == mana; i++) Level.AddRandomRes(Vector3.zero);
+        Assert.True(Count("mana") > mana);
 
         var tree = Thing("tree");
         tree.reduceWorkTime(1);
@@ -543,16 +560,16 @@ public class LevelTests
         Assert.False(tree.pointInObjectColliderZone(tree.transform.position));
 
         var sound = tree.GetComponents<AudioSource>().Last();
-        tree.StartSound(new AudioClip("chop"), 0.5f);
+        tree.StartSound(AudioClip.Create("chop", 1, 1, 44100, false), 0.5f);
         Assert.True(sound.isPlaying);
         host.Do("wait 0.6");
         Assert.False(sound.isPlaying);
-        tree.StartLoopSound(new AudioClip("wind"));
+        tree.StartLoopSound(AudioClip.Create("wind", 1, 1, 44100, false));
         host.Do("wait 10");
         Assert.True(sound.isPlaying && sound.clip.name == "wind");
         Level.pauseGame(true);
         tree.resetSound();
-        tree.StartSound(new AudioClip("chop"));
+        tree.StartSound(AudioClip.Create("chop", 1, 1, 44100, false));
         Assert.False(sound.isPlaying);
     }
 

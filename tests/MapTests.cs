@@ -153,6 +153,12 @@ public class MapTests
         var stopped = map.anchoredPosition;
         host.Execute("wait 0.5");
         Assert.Equal(stopped, map.anchoredPosition);
+
+        // level 50 played on a map cheat: back from the collector side, the levels not reached stay hidden
+        Profile(("level1_medal", 3), ("level2_medal", -1), ("level50_medal", 1));
+        host = Map().Do("wait 0.2", "click SwitchButton", "wait 1.1", "click SwitchButton", "wait 1.1");
+        Assert.Equal("[bronze_icon]", Frames.Shown("map/Level_50"));
+        Assert.Null(Frames.Shown("map/Level_3"));
     }
 
     [Fact]

@@ -109,15 +109,19 @@ namespace UnityEngine
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
     }
 
+    public class Texture2D : Object
+    {
+        public Texture2D(int width, int height) { }
+    }
     public class Sprite : Object
     {
-        public Sprite() { }
-        public Sprite(string name) { this.name = name; }
+        internal Sprite() { }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite(); }
     }
     public class AudioClip : Object
     {
-        public AudioClip() { }
-        public AudioClip(string name) { this.name = name; }
+        internal AudioClip() { }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip { name = name }; }
     }
     public class TextAsset : Object
     {

@@ -383,7 +383,7 @@ namespace game
             if (timing_slider)
                 timing_slider.gameObject.SetActive(true);
 
-            if (current_workers == 1)
+            if (current_workers == 1 || st.isPapallelWorks == false)
             {
                 if (work_coroutine != null)
                     StopCoroutine(work_coroutine);
@@ -425,7 +425,7 @@ namespace game
             {
                 while (current_work_time < Stage.WorkTime)
                 {
-                    if (CLevelController.Instance.game_pause)
+                    while (CLevelController.Instance.game_pause)
                         yield return null;
                     current_work_time += Time.deltaTime;
                     if (Stage.Workers.Length > 0 && CUnitController.Instance.inc_work_speed)

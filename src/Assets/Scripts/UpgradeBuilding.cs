@@ -89,7 +89,7 @@ public class UpgradeBuilding : MonoBehaviour
 			CLevelController.Instance.AddHidenResources(max_upgr_objective, 1);
 
 			uni_object.config.getCurrentStage().not_press = true;
-			uni_object.config.getCurrentStage().Need.Resources.Clear();
+			uni_object.config.getCurrentStage().Need.Resources = new ResourceList();
 			if(indicator)
 				indicator.SetActive(false);
 			yield break;

@@ -72,6 +72,7 @@ public class YankeeBuilding : MonoBehaviour
 		}
 
 		StopAllCoroutines();
+		timing_slider.gameObject.SetActive(false);
 		coroutine_worked = false;
 		animation_active = false;
 		enableAnimations(false);
@@ -130,6 +131,7 @@ public class YankeeBuilding : MonoBehaviour
 			if(workplaces.Find( (WorkerPlaceInBuilding w) => { return w.worker != null; }) == null)
 			{
 				StopAllCoroutines();
+				timing_slider.gameObject.SetActive(false);
 				coroutine_worked = false;
 				animation_active = false;
 				enableAnimations(false);

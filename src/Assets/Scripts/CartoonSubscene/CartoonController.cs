@@ -44,6 +44,7 @@ public class CartoonController : MonoBehaviour {
 
 	public void next()
 	{
+		if (current_comics >= comics.Count) return;
 		CSoundManager.buttonClick ();
 		current_wait_timer = 0;
 		var is_fast_showed = comics [current_comics].showNextSubscene();

@@ -36,7 +36,7 @@ public class GuideScene : MonoBehaviour {
 	{
 
 		Button pref_button = buttons_holder.GetComponentInChildren<Button>(true);
-		for (int i = 1; i <= 65; i++) 
+		for (int i = 1; i <= levels_count; i++) 
 		{
 			Button new_button = Instantiate(pref_button, pref_button.transform.parent);
 			new_button.GetComponentInChildren<Text>().text = i.ToString();
@@ -126,11 +126,11 @@ public class GuideScene : MonoBehaviour {
 			string str = lines [i];
 			if(str.Length < 14)
 			{
-				if (str.Substring (0, bindLevel_initialization.Length) == bindLevel_initialization) 
+				if (str.StartsWith (bindLevel_initialization)) 
 				{
 					level_index = int.Parse (str.Substring (bindLevel_initialization.Length, str.Length - bindLevel_initialization.Length - bind_firstpos));
 				} 
-				else 
+				else if (str.StartsWith ("</level"))
 				{
 					levelsTasksStrings.Add (level_index, string.Join ("\n", temp_string_list.ToArray ()));
 					temp_string_list.Clear ();

@@ -180,7 +180,7 @@ namespace game
         {
 			int[] isAction = { 0, 1, 2, 3 };
 
-			Int32 randomIndex = UnityEngine.Random.Range(0, isAction.Length - 1);
+			Int32 randomIndex = UnityEngine.Random.Range(0, isAction.Length);
             var res_index = isAction[randomIndex];
             Sprite resSprite = ResourceList.BaseResources[res_index];
             int count = UnityEngine.Random.Range(0, 6) * 5 + 20;

@@ -93,7 +93,7 @@ namespace game
 		public void autoUpdate(float time)
 		{
 			if (time > 0) {
-				currentIndex = 0;
+				SetSpriteByIndex(0);
 				StartCoroutine(switchImageByTimer(time));
 			}else
 				StartCoroutine(reverseSwitchImageByTimer(-time));
@@ -169,7 +169,7 @@ namespace game
 		public void switchImageByRatio(float ratio)
 		{
 			float _ratio = 1f / Sprites.Count;
-			SetSpriteByIndex ((int)(ratio / _ratio));
+			SetSpriteByIndex (Mathf.Min((int)(ratio / _ratio), Sprites.Count - 1));
 		}
     }
 }

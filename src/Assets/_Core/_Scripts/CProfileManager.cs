@@ -155,7 +155,7 @@ namespace game
 
 		static string hash(string text)
 		{
-			return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(text)));
+			return BitConverter.ToString(SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes(text))).Replace("-", "");
 		}
 	}
 }

@@ -507,7 +507,7 @@ public class TmpMapScene : MonoBehaviour
 
 		float show_time = full_time/(to-from);
 
-		for(int i = from; i <= to; ++i)
+		for(int i = from; i <= to && i < points.Count; ++i)
 		{
 			if(full_time >= 0f)
 			{
@@ -607,7 +607,7 @@ public class TmpMapScene : MonoBehaviour
 			standard_levels_visible = !standard_levels_visible;
 
 			standard_levels.ForEach(delegate (GameObject s){
-				s.SetActive(standard_levels_visible);
+				s.SetActive(standard_levels_visible && (GameController.isMapCheats || CProfileManager.getProperty("level" + (standard_levels.IndexOf(s) + 1) + "_medal") != MedalType.NO_MEDAL));
 			});
 
 			mini_levels.ForEach(delegate (GameObject s){

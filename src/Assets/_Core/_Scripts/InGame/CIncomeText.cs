@@ -19,7 +19,7 @@ namespace game
                     LastTime += 0.5f;
                     yield return new WaitForSeconds(waitTime);
                 }
-
+                else
                     LastTime = Time.time + 0.5f;
             }
             Transform transform = gameObject.transform;

@@ -212,6 +212,8 @@ namespace game
             startCell.previous = Point.empy;
             startCell.cost = 0;
             startCell.fullCost = heuristic(start, goal);
+            if (Point.Compare(start, goal))
+                return getPassForNode(goal);
 
             while (closed.Count > 0)
             {

@@ -241,7 +241,7 @@ namespace game
                 first_time_text.SetActive(false);
             }
             mini_game_name.gameObject.SetActive(true);
-            mini_game_name.text = level > 1000 ? TextReplaceController.getTextByKey("MiniGame2") : TextReplaceController.getTextByKey("MiniGame1"); 
+            mini_game_name.text = level >= 1000 ? TextReplaceController.getTextByKey("MiniGame2") : TextReplaceController.getTextByKey("MiniGame1"); 
             body.SetActive(true);
 
             setPosition(_button);
