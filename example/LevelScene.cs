@@ -75,7 +75,7 @@ public static partial class Scenes
 
         var camera = Obj("Main Camera");
         camera.AddComponent<Camera>();
-        camera.AddComponent<AudioSource>().clip = AudioClip.Create("click", 1, 1, 44100, false);
+        camera.AddComponent<AudioSource>().clip = Clip("click");
 
         // the level's canvas and its scripts
         var canvas = Obj("level");
@@ -105,10 +105,10 @@ public static partial class Scenes
         config.dialog_right_name = "dialog_worker";
         config.DialogSprites = new[] { Sprite("king"), Sprite("worker") };
         levels.gold_times = new List<float> { 90, 100, 110, 120 };
-        sounds.add_resource = AudioClip.Create("add_resource", 1, 1, 44100, false);
-        sounds.show_panel = AudioClip.Create("show_panel", 1, 1, 44100, false);
+        sounds.add_resource = Clip("add_resource");
+        sounds.show_panel = Clip("show_panel");
         level.BaseResources = new[] { food, wood, gold, mana };
-        level.end_level_clip = AudioClip.Create("end_level", 1, 1, 44100, false);
+        level.end_level_clip = Clip("end_level");
 
         var counters = Obj("resources", canvas);
         foreach (var name in new[] { "food", "wood", "gold", "mana" })

@@ -12,7 +12,7 @@ public static partial class Scenes
         var canvas = Obj("Canvas");
         ((RectTransform)canvas.transform).sizeDelta = new Vector2(1920, 1080);
         var tmp = canvas.AddComponent<TmpMapScene>();
-        canvas.AddComponent<AudioSource>().clip = AudioClip.Create("level_appear", 1, 1, 44100, false);
+        canvas.AddComponent<AudioSource>().clip = Clip("level_appear");
 
         // the map: its anchored position is its top left corner
         var map = Add<Image>(canvas, "map").gameObject;

@@ -11,7 +11,7 @@ public static partial class Scenes
     {
         var camera = Obj("Main Camera");
         camera.AddComponent<Camera>();
-        camera.AddComponent<AudioSource>().clip = AudioClip.Create("click", 1, 1, 44100, false);
+        camera.AddComponent<AudioSource>().clip = Clip("click");
     }
 
     // a screen-space canvas: positions are screen pixels

@@ -560,16 +560,16 @@ public class LevelTests
         Assert.False(tree.pointInObjectColliderZone(tree.transform.position));
 
         var sound = tree.GetComponents<AudioSource>().Last();
-        tree.StartSound(AudioClip.Create("chop", 1, 1, 44100, false), 0.5f);
+        tree.StartSound(Scenes.Clip("chop"), 0.5f);
         Assert.True(sound.isPlaying);
         host.Do("wait 0.6");
         Assert.False(sound.isPlaying);
-        tree.StartLoopSound(AudioClip.Create("wind", 1, 1, 44100, false));
+        tree.StartLoopSound(Scenes.Clip("wind"));
         host.Do("wait 10");
         Assert.True(sound.isPlaying && sound.clip.name == "wind");
         Level.pauseGame(true);
         tree.resetSound();
-        tree.StartSound(AudioClip.Create("chop", 1, 1, 44100, false));
+        tree.StartSound(Scenes.Clip("chop"));
         Assert.False(sound.isPlaying);
     }
 
