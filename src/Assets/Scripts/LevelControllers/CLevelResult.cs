@@ -68,15 +68,15 @@ namespace game
 
             switch (CLevelTiming.Instance.medal)
             {
-                case 3:
+                case MedalType.GOLD_MEDAL:
                     medals.Find(m => m.name.Contains("gold")).enabled = true;
                     total_points += 10000;
                     break;
-                case 2:
+                case MedalType.SILVER_MEDAL:
                     medals.Find(m => m.name.Contains("silver")).enabled = true;
                     total_points += 3000;
                     break;
-                case 1:
+                case MedalType.BRONZE_MEDAL:
                     medals.Find(m => m.name.Contains("bronze")).enabled = true;
                     break;
                 default:
@@ -94,8 +94,8 @@ namespace game
 
             //если следующего уровня нет в записи - открываем 
             int next_level_medal = CProfileManager.getProperty("level" + (level + 1) + "_medal");
-            if (next_level_medal == 0)
-                CProfileManager.setProperty("level" + (level + 1) + "_medal", -1);
+            if (next_level_medal == MedalType.NO_MEDAL)
+                CProfileManager.setProperty("level" + (level + 1) + "_medal", MedalType.NOT_OPENED);
 
 			CProfileManager.setProperty("level" + level + "_complete_count", CProfileManager.getProperty("level" + level + "_complete_count") + 1);
 			CProfileManager.setProperty("level" + level + "_last_time", (int)CLevelTiming.Instance.game_main_timer);

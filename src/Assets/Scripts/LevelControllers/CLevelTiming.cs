@@ -69,7 +69,7 @@ namespace game
 		void OnEnable()
 		{
             Instance = this;
-            medal = 3;
+            medal = MedalType.GOLD_MEDAL;
 			day_or_night = true;
 		}
 
@@ -146,7 +146,7 @@ namespace game
 				{
 					gold_image.SetActive(false);
                     gold_star_image.GetComponent<Animator>().Play("fall", -1, 0);
-					medal = 2;
+					medal = MedalType.SILVER_MEDAL;
 					game_current_timer = 0;
 				}
 				else
@@ -160,7 +160,7 @@ namespace game
 				{
 					silver_image.SetActive(false);
 					silver_star_image.GetComponent<Animator>().Play("fall", -1, 0);
-                    medal = 1;
+                    medal = MedalType.BRONZE_MEDAL;
 					game_current_timer = 0;
 				}
 				else
@@ -173,7 +173,7 @@ namespace game
 				if (timer <= 0)
 				{
 					bronze_image.SetActive(false);
-					medal = 1;
+					medal = MedalType.BRONZE_MEDAL;
                     game_current_timer = 0;
 				}
 				else

@@ -64,17 +64,17 @@ namespace game{
 			int level = GameController.Current_level_number;
 
 			//award1
-			if(CLevelTiming.Instance.medal == 3 && CProfileManager.getProperty ("level" + level + "_medal") < 3)
+			if(CLevelTiming.Instance.medal == MedalType.GOLD_MEDAL && CProfileManager.getProperty ("level" + level + "_medal") < MedalType.GOLD_MEDAL)
 			{
 				addProgress ("all_gold_levels", 1);
 			}
 			//award24
-			if(CLevelTiming.Instance.medal >= 2 && CProfileManager.getProperty ("level" + level + "_medal") < 2)
+			if(CLevelTiming.Instance.medal >= MedalType.SILVER_MEDAL && CProfileManager.getProperty ("level" + level + "_medal") < MedalType.SILVER_MEDAL)
 			{
 				addProgress ("all_silver_levels", 1);
 			}
 			//award2
-			if(CLevelTiming.Instance.medal > 0 && CProfileManager.getProperty ("level" + level + "_medal") <= 0)
+			if(CLevelTiming.Instance.medal > MedalType.NO_MEDAL && CProfileManager.getProperty ("level" + level + "_medal") <= MedalType.NO_MEDAL)
 			{
 				addProgress ("all_levels", 1);
 			}

@@ -91,10 +91,10 @@ public class TmpMapScene : MonoBehaviour
 		CSoundManager.SetAllSoundVolume();
 
 		// check profile for defferent version
-		if(CProfileManager.getProperty("level1_medal") == 0)
+		if(CProfileManager.getProperty("level1_medal") == MedalType.NO_MEDAL)
 		{
-			CProfileManager.setProperty("level1_medal", -1);
-			CProfileManager.setProperty("level51_medal", -1);
+			CProfileManager.setProperty("level1_medal", MedalType.NOT_OPENED);
+			CProfileManager.setProperty("level51_medal", MedalType.NOT_OPENED);
 			CProfileManager.saveProfile();
 		}
 
@@ -224,10 +224,10 @@ public class TmpMapScene : MonoBehaviour
 			standard_levels[0].SetActive(true);
 		}
 
-		complete_se_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+standard_levels.Count+"_medal") > 0? max_standard_count : max_standard_count-1)
+		complete_se_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+standard_levels.Count+"_medal") > MedalType.NO_MEDAL? max_standard_count : max_standard_count-1)
 			+ "/" + standard_levels.Count;
 
-		complete_ce_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+(standard_levels.Count+collect_levels.Count)+"_medal") > 0? max_collect_count-50 : max_collect_count-51)
+		complete_ce_text.GetComponent<Text>().text = (CProfileManager.getProperty("level"+(standard_levels.Count+collect_levels.Count)+"_medal") > MedalType.NO_MEDAL? max_collect_count-50 : max_collect_count-51)
 			+ "/" + collect_levels.Count;
 
 		updateMapPosition();
@@ -249,7 +249,7 @@ public class TmpMapScene : MonoBehaviour
 			}));
 		}
 
-		if(CProfileManager.getProperty("level"+standard_levels.Count+"_medal") > 0 &&
+		if(CProfileManager.getProperty("level"+standard_levels.Count+"_medal") > MedalType.NO_MEDAL &&
 		   GameController.isCollectorMode)
 		{
 			if(CProfileManager.getProperty("collect_levels_enable") == 0)
@@ -339,7 +339,7 @@ public class TmpMapScene : MonoBehaviour
 
 		// standard mode mini games
 		level = mini_levels.Find(is_level_101);
-		if(CProfileManager.getProperty("level12_medal") <= 0)
+		if(CProfileManager.getProperty("level12_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -349,7 +349,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_levels.Find(is_level_102);
-		if(CProfileManager.getProperty("level24_medal") <= 0)
+		if(CProfileManager.getProperty("level24_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -359,7 +359,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_levels.Find(is_level_103);
-		if(CProfileManager.getProperty("level36_medal") <= 0)
+		if(CProfileManager.getProperty("level36_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -369,7 +369,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_levels.Find(is_level_104);
-		if(CProfileManager.getProperty("level48_medal") <= 0)
+		if(CProfileManager.getProperty("level48_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -379,7 +379,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_collect_levels.Find(is_level_105);
-		if(CProfileManager.getProperty("level62_medal") <= 0)
+		if(CProfileManager.getProperty("level62_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -391,7 +391,7 @@ public class TmpMapScene : MonoBehaviour
 
 		// collector mode mini games
 		level = mini_levels.Find(is_level_1001);
-		if(CProfileManager.getProperty("level6_medal") <= 0)
+		if(CProfileManager.getProperty("level6_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -401,7 +401,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_levels.Find(is_level_1002);
-		if(CProfileManager.getProperty("level18_medal") <= 0)
+		if(CProfileManager.getProperty("level18_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -411,7 +411,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_levels.Find(is_level_1003);
-		if(CProfileManager.getProperty("level30_medal") <= 0)
+		if(CProfileManager.getProperty("level30_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -421,7 +421,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_levels.Find(is_level_1004);
-		if(CProfileManager.getProperty("level42_medal") <= 0)
+		if(CProfileManager.getProperty("level42_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}
@@ -431,7 +431,7 @@ public class TmpMapScene : MonoBehaviour
 		}
 
 		level = mini_collect_levels.Find(is_level_1005);
-		if(CProfileManager.getProperty("level56_medal") <= 0)
+		if(CProfileManager.getProperty("level56_medal") <= MedalType.NO_MEDAL)
 		{
 			level.SetActive(false);
 		}

@@ -172,7 +172,7 @@ namespace game
 
             LevelNumber = level;
 
-            if (CProfileManager.getProperty("level" + level + "_medal") <= 0)
+            if (CProfileManager.getProperty("level" + level + "_medal") <= MedalType.NO_MEDAL)
             {
                 full_info.ForEach(f => f.SetActive(false));
                 first_time_text.SetActive(true);
