@@ -178,10 +178,10 @@ namespace game
         /// <param name="pos"></param>
         public void AddRandomRes(Vector3 pos)
         {
-			int[] isAction = { 0, 1, 2, 3 };
+			int[] base_indexes = { 0, 1, 2, 3 };
 
-			Int32 randomIndex = UnityEngine.Random.Range(0, isAction.Length);
-            var res_index = isAction[randomIndex];
+			Int32 randomIndex = UnityEngine.Random.Range(0, base_indexes.Length);
+            var res_index = base_indexes[randomIndex];
             Sprite resSprite = ResourceList.BaseResources[res_index];
             int count = UnityEngine.Random.Range(0, 6) * 5 + 20;
             resource.AddResource(resSprite, count);

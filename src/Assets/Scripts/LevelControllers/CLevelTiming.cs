@@ -133,7 +133,7 @@ namespace game
 
             game_current_timer += Time.deltaTime;
                 
-            upgdateDayNight();
+            updateDayNight();
 
             if (isRelaxMode)
                 return;
@@ -217,7 +217,7 @@ namespace game
         /// <summary>
         /// Обновление времени дня и ночи (нестатичных, т.е. поставленных на них объектов)
         /// </summary>
-        private void upgdateDayNight()
+        private void updateDayNight()
 		{
             if (current_daynight_timer < 0)
                 return;

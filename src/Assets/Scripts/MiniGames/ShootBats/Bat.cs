@@ -121,8 +121,8 @@ public class Bat : MonoBehaviour
 			if(scale_shadow && fly_bag.activeSelf)
 				shadow_rect.localScale = Vector3.Lerp(from_scale, to_scale, (elapsed_time / max_fly_timer) );
 
-			float foolHeght = web.rectTransform.rect.height;
-			web.fillAmount = -body_rect.anchoredPosition.y / foolHeght + 0.5f;
+			float full_height = web.rectTransform.rect.height;
+			web.fillAmount = -body_rect.anchoredPosition.y / full_height + 0.5f;
 
 			yield return new WaitForEndOfFrame();
 		}

@@ -33,7 +33,7 @@ namespace game
                 y = (int)(a.y);
             }
 
-            public static Point empy = new Point(-1, -1);
+            public static Point empty = new Point(-1, -1);
 
             public static bool Compare(Point pointA, Point pointB)
             {
@@ -206,21 +206,21 @@ namespace game
         {
             foreach (var c in cells)
                 c.fullCost = int.MaxValue;
-            var closed = new List<Point>();
-            closed.Add(start);
+            var open = new List<Point>();
+            open.Add(start);
             var startCell = getCell(start);
-            startCell.previous = Point.empy;
+            startCell.previous = Point.empty;
             startCell.cost = 0;
             startCell.fullCost = heuristic(start, goal);
             if (Point.Compare(start, goal))
-                return getPassForNode(goal);
+                return getPathForNode(goal);
 
-            while (closed.Count > 0)
+            while (open.Count > 0)
             {
-                closed.Sort((x, y) => getCell(x).fullCost - getCell(y).fullCost);
+                open.Sort((x, y) => getCell(x).fullCost - getCell(y).fullCost);
 
-                Point currentPoint = closed[0];
-                closed.RemoveAt(0);
+                Point currentPoint = open[0];
+                open.RemoveAt(0);
                 int cost = getCell(currentPoint).cost + 1;
 
                 Point[] neighbours = getNeighbours(currentPoint);
@@ -230,17 +230,17 @@ namespace game
                     if (Point.Compare(neighbourPoint, goal))
                     {
                         getCell(goal).previous = currentPoint;
-                        return getPassForNode(goal);
+                        return getPathForNode(goal);
                     }
 
                     if (isPassClose(neighbourPoint, need, block))
                         continue;
 
-                    int charP = closed.FindIndex(node => Point.Compare(node, neighbourPoint));
+                    int openIndex = open.FindIndex(node => Point.Compare(node, neighbourPoint));
                     var newNode = getCell(neighbourPoint);
-                    if (charP < 0 && newNode.fullCost == int.MaxValue)
+                    if (openIndex < 0 && newNode.fullCost == int.MaxValue)
                     {
-                        closed.Add(neighbourPoint);
+                        open.Add(neighbourPoint);
                         newNode.cost = cost;
                         newNode.fullCost = cost + heuristic(neighbourPoint, goal);
                         newNode.previous = currentPoint;
@@ -287,11 +287,11 @@ namespace game
             return -1;
         }
 
-        List<Vector2> getPassForNode(Point goal)
+        List<Vector2> getPathForNode(Point goal)
         {
             var res = new List<Vector2>();
             var current = goal;
-            while (!Point.Compare(current, Point.empy))
+            while (!Point.Compare(current, Point.empty))
             {
                 res.Add(PointToPosition(current));
                 current = getCell(current).previous;

@@ -54,9 +54,9 @@ namespace game
             level_number = body.getChildGameObject("level_number").GetComponent<Text>();
             complete_count = body.getChildGameObject("complete_count").GetComponent<Text>();
 
-            string[] complete_trequible_arr = TextReplaceController.getTextByKey("Complete_count").Split(new string[] { "#p" }, StringSplitOptions.RemoveEmptyEntries);
-            body.getChildGameObject("complete_prefix").GetComponent<Text>().text = complete_trequible_arr.Length > 0 ? complete_trequible_arr[0] : String.Empty;
-            body.getChildGameObject("complete_postfix").GetComponent<Text>().text = complete_trequible_arr.Length > 1 ? complete_trequible_arr[1] : String.Empty;
+            string[] complete_parts = TextReplaceController.getTextByKey("Complete_count").Split(new string[] { "#p" }, StringSplitOptions.RemoveEmptyEntries);
+            body.getChildGameObject("complete_prefix").GetComponent<Text>().text = complete_parts.Length > 0 ? complete_parts[0] : String.Empty;
+            body.getChildGameObject("complete_postfix").GetComponent<Text>().text = complete_parts.Length > 1 ? complete_parts[1] : String.Empty;
 
             body.getChildGameObject("time_text").GetComponent<Text>().text = TextReplaceController.getTextByKey("Time").Replace("#p", string.Empty);
 
