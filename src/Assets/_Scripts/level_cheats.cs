@@ -9,8 +9,7 @@ public class CLevelCheats : MonoBehaviour {
 
 	void Start()
 	{
-		bool isEnabled = GameController.isGamePlayCheats;
-        if (!isEnabled && CLevelsConfig.Instance)
+        if (!GameController.isGamePlayCheats && CLevelsConfig.Instance)
         {
             Destroy(this);
         }
@@ -20,7 +19,6 @@ public class CLevelCheats : MonoBehaviour {
 	{
         for (int i = 0; i < cheatsResources.Length; ++i)
         {
-            Sprite _res = cheatsResources[i];
             if (Input.GetKeyUp(KeyCode.Alpha1 + i))
             {
                 CLevelController.Instance.AddResource(new ResourceList( cheatsResources[i], 50));//прибавить 50 ресурса

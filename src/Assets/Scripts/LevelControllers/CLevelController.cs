@@ -113,15 +113,13 @@ namespace game
 
             if (level_number_text != null && TextReplaceController.instance != null)
             {
-				string ws = string.Empty;
 				var lvl = GameController.Current_level_number;
 				var labelText = (lvl % 100).ToString();
 				if (lvl > 100)
 				{
                     labelText += lvl > 1000 ? "(B)" : "(A)";
 				}
-				ws = TextReplaceController.getTextWithParameter("Level", labelText);
-				level_number_text.text = ws;
+				level_number_text.text = TextReplaceController.getTextWithParameter("Level", labelText);
 			}
 
 			level_results_panel = CommonIncludes.getChildGameObject(gameObject, "level_result_panel");

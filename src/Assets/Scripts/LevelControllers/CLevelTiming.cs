@@ -242,7 +242,6 @@ namespace game
         private void enableNight(bool b)
         {
             StopAllCoroutines();
-			Color _darkness = new Color(0.625f, 0.625f, 1f, 1f);
             if (b)
             {
 				StartCoroutine(CommonIncludes.universalTimeLerp(0, 1, 3, v =>

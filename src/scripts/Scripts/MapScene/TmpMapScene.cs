@@ -480,7 +480,7 @@ public class TmpMapScene : MonoBehaviour
 		// create others
 		for(int i = 1; i < path.points.Count; ++i)
 		{
-			GameObject new_template = (GameObject)Instantiate(_template, _template.transform.parent);
+			GameObject new_template = Instantiate(_template, _template.transform.parent);
 
 			new_template.transform.position = path.points[i];
 
@@ -623,7 +623,6 @@ public class TmpMapScene : MonoBehaviour
 			});
 
 			updateMapPosition();
-			string _text = standard_levels_visible? TextReplaceController.getTextByKey("CollectionLevels") :TextReplaceController.getTextByKey("NormalLevels");
 
 			collect_levels_tutor.SetActive(false);
 

@@ -22,7 +22,6 @@ namespace game
                 else
                     LastTime = Time.time + 0.5f;
             }
-            Transform transform = gameObject.transform;
 			gameObject.SetActive (true);
 			gameObject.GetComponent<Text> ().text = prefix_text + count;
 
@@ -33,7 +32,7 @@ namespace game
             }
             else
                 CommonIncludes.getChildGameObject(gameObject, "icon").GetComponent<Image>().enabled = false;
-            Vector3 startPos = (Vector3)pos;
+            Vector3 startPos = pos;
             transform.localPosition = Vector3.zero;
             startPos.z = transform.position.z;
             transform.position = startPos;

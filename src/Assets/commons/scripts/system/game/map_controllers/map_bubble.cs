@@ -121,12 +121,12 @@ namespace game
 
         public int LastTime
         {
-            set { last_time.text = String.Format("{0}:{1:00}", value / 60, value % 60); ; }
+            set { last_time.text = String.Format("{0}:{1:00}", value / 60, value % 60); }
         }
 
         public int BestTime
         {
-            set { best_time.text = String.Format("{0}:{1:00}", value / 60, value % 60); ; }
+            set { best_time.text = String.Format("{0}:{1:00}", value / 60, value % 60); }
         }
 
         public int LastScore
