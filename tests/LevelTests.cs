@@ -456,8 +456,6 @@ public class LevelTests
         Assert.Equal(new[] { "crystal" }, Host.Find("inventory").GetComponentsInChildren<Text>(true).Select(t => t.name));
     }
 
-    // ---- the rules the jobs rest on ----
-
     [Fact]
     public void NeedsCompareEveryResourceAndIncomeBonusesRaiseWhatWorkersBring()
     {
